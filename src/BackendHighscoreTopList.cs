@@ -1,0 +1,73 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Requests the global top list without a session. Filters are left out while they keep their
+/// defaults: empty strings and level -1.
+/// </summary>
+public class BackendHighscoreTopList : IQuery<List<BackendHighscoreVO>>
+{
+    private readonly int _numUsers;
+    private readonly string _country;
+    private readonly int _level;
+    private readonly string _platform;
+    private readonly string _dateFrom;
+    private readonly string _dateTo;
+    
+    public BackendHighscoreTopList(int numUsers = 10, string country = "", int level = -1, string platform = "", 
+                                   string dateFrom = "", string dateTo = "")
+    {
+        _numUsers = numUsers;
+        _country = country;
+        _level = level;
+        _platform = platform;
+        _dateFrom = dateFrom;
+        _dateTo = dateTo;
+    }
+    
+    public List<BackendHighscoreVO> ParseData(object data)
+    {
+        // The reply must be a JSON array; anything else reaches ListFromHash as null.
+        return BackendHighscoreVO.ListFromHash(data as ArrayList);
+    }
+
+    public string GetRawJSON
+    {
+        get
+        {
+            Hashtable request = new Hashtable();
+            Hashtable data = new Hashtable();
+            
+            request.Add("data", data);
+            request.Add("method", "HighscoreGetToplistNoSession");
+            data.Add("numOfUsers", _numUsers);
+            
+            if (!String.IsNullOrEmpty(_country))
+            {
+                data.Add("country", _country);
+            }
+            // -1 means "no level filter", so level -1 itself can never be requested.
+            if (_level != -1)
+            {
+                data.Add("level", _level);
+            }
+            if (!String.IsNullOrEmpty(_platform))
+            {
+                data.Add("platform", _platform);
+            }
+            if (!String.IsNullOrEmpty(_dateFrom))
+            {
+                data.Add("dateFrom", _dateFrom);
+            }
+            if (!String.IsNullOrEmpty(_dateTo))
+            {
+                data.Add("dateTo", _dateTo);
+            }
+
+            // With defaults this gives
+            // {"data":{"numOfUsers":10},"method":"HighscoreGetToplistNoSession"}, key order aside.
+            return JSON.JsonEncode(request);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DifficultyLevel : MonoBehaviour 
+{
+	public Chunk[] chunks {get; private set;}
+	
+	void Awake ()
+	{
+		chunks = GetComponentsInChildren<Chunk>(true);
+	}
+}

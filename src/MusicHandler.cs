@@ -1,0 +1,54 @@
+using UnityEngine;
+using System.Collections;
+
+public class MusicHandler : MonoBehaviour 
+{
+	public AudioSource[] musicSources;
+	public float crossFadeTime = 0.5f;
+	
+	private int currentIndex;
+
+	void Awake ()
+	{
+		musicSources[0].Play();
+	}
+	
+	public void PlayMusic (int musicSourceIndex, bool instant)
+	{
+		if(musicSourceIndex == currentIndex)
+			return;
+		
+		if(instant)
+		{
+			foreach(AudioSource a in musicSources)
+				a.Stop();
+			
+			musicSources[musicSourceIndex].volume = 1f;
+			musicSources[musicSourceIndex].Play();
+			currentIndex = musicSourceIndex;
+		}
+		else
+			StartCoroutine (CrossFadeRoutine(musicSourceIndex));
+	}
+	
+	IEnumerator CrossFadeRoutine (int targetIndex)
+	{
+		float lerpValue = 0f;
+		musicSources[targetIndex].volume = 0f;
+		musicSources[targetIndex].Play();
+		
+		float fakeDelta = Time.realtimeSinceStartup;
+		while(lerpValue <= 1f)
+		{			
+			musicSources[targetIndex].volume = Mathf.Lerp(0f, 1f, lerpValue);
+			musicSources[currentIndex].volume = Mathf.Lerp(1f, 0f, lerpValue);
+			
+			lerpValue = (Time.realtimeSinceStartup - fakeDelta) / crossFadeTime;
+			yield return null;
+		}
+		
+		musicSources[currentIndex].Stop();
+		musicSources[targetIndex].volume = 1f;
+		currentIndex = targetIndex;
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class OnTriggerSendMessage : MonoBehaviour
+{
+	//Attach to a trigger that should sendmessage to various game objects
+	public string message;
+	public bool deactivateOnTrigger = false;
+	GameObject ownGameObject;
+
+	void Awake()
+	{
+		ownGameObject = this.gameObject;
+	}
+
+	void OnTriggerEnter(Collider other)
+	{
+		other.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+		if (deactivateOnTrigger)
+			ownGameObject.SetActiveRecursively(false);
+	}
+}
