@@ -15,6 +15,21 @@ public class Backend : MonoBehaviour
         public readonly string iv = "YOUR_ENCRYPTION_IV";
         public readonly string RootURL = "https://backend.example/public/game/api/encryptedGateway.php";
         public float Timeout = 10;
+
+        /// <summary>
+        /// The settings text asset Resources/DatabaseSettings, a JSON object with key, iv and
+        /// RootURL, replaces the literals above when it is shipped.
+        /// </summary>
+        public DatabaseSettings()
+        {
+            var asset = Resources.Load("DatabaseSettings", typeof(TextAsset)) as TextAsset;
+            var settings = asset == null ? null : JSON.JsonDecode(asset.text) as System.Collections.Hashtable;
+            if (settings == null)
+                return;
+            key = settings["key"].ToString();
+            iv = settings["iv"].ToString();
+            RootURL = settings["RootURL"].ToString();
+        }
     }
     
     /// <summary>
@@ -121,7 +136,7 @@ public class Backend : MonoBehaviour
     /// <param name="onError">
     /// Method called if something went wrong
     /// </param>
-    public void Request<T>(IQuery<T> query, TemplateDelegate<T> onDone, ErrorDelegate<T> onError, bool saveOnFail)
+    public void Request<T>(IQuery<T> query, TemplateDelegate<T> onDone, ErrorDelegate<T> onError, bool saveOnFail = false)
     {
         // Perform the query
         StartCoroutine(_databaseStorage.PerformQuery(_databaseSettings.RootURL, query,

@@ -54,7 +54,7 @@ public class DatabaseStorage
                         // throws here and neither callback runs.
                         var errorType = (ErrorId)int.Parse(hash["errorType"].ToString());
                         var errorMessage = hash["errorMessage"].ToString();
-                        if(errorType == ErrorId.Nothing)
+                        if(errorType == ErrorId.NoError)
                         {
                             // No actual error
                             if (onDone != null)

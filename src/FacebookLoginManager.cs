@@ -137,12 +137,7 @@ public class FacebookLoginManager : MonoBehaviour
 		GoogleAnalyticsElmeto.FacebookLogin(submitOnLogin);
 
 		if(submitOnLogin) {
-			Backend.Instance.Request<bool>(
-				new BackendHighscoreSave(_user.sessionUID,Mathf.RoundToInt(BlackBox.Get<float>("Score")),null, BlackBox.Get<string>("SECRET"), 1,Application.platform.ToString(), 
-					Mathf.RoundToInt(BlackBox.Get<float>("TIME")),Mathf.RoundToInt(BlackBox.Get<float>("DISTANCE")), 
-					BlackBox.Get<int>("GOLD"),BlackBox.Get<int>("SILVER"),BlackBox.Get<int>("SCUBA"),
-					BlackBox.Get<int>("MAGNET"),BlackBox.Get<int>("HEALTH"),BlackBox.Get<int>("CHEATER"),0),
-					null, null, true);
+			Backend.Instance.Request<bool>(PlayerScoreHandler.CreateHighscoreSave(_user.sessionUID), null, null, true);
 			BlackBox.Set<bool>("SubmitOnLogin", false);
 		}
 		

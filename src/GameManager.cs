@@ -46,7 +46,6 @@ public class GameManager : MonoBehaviour
         panelManager.BringInPanel(1);
         lastPanel = 1;
         panelManager.BringInBackground(2);
-        DelayIsPlaying();
         // Receivers are reset to their Awake pose before the level is built and DoStartGame is
         // sent.
         BroadcastMessage("ResetTransform", SendMessageOptions.DontRequireReceiver);
@@ -60,6 +59,7 @@ public class GameManager : MonoBehaviour
         musicHandler.PlayMusic(1, false);
         // Cancels any pending stop routine or volume fade so it cannot act on the new run.
         StopAllCoroutines();
+        StartCoroutine(DelayIsPlaying());
     }
 
     void StopGame()
@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour
     {
         panelManager.BringInPanel(1);
         lastPanel = 1;
-        DelayIsPlaying();
+        StartCoroutine(DelayIsPlaying());
         Time.timeScale = 1;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         StopCoroutine("FadeVolume");

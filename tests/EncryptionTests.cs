@@ -1,0 +1,16 @@
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class EncryptionTests
+{
+    // J13: what HelloEncryption encrypts with a 32-character key and iv, it decrypts to the same text.
+    [Fact]
+    public void EncryptedTextDecryptsToTheOriginal()
+    {
+        var he = new HelloEncryption("0123456789abcdefghijklmnopqrstuv", "vutsrqponmlkjihgfedcba9876543210");
+        var encrypted = he.Encrypt("{\"method\":\"HighscoreSave\"}");
+        Assert.NotEqual("{\"method\":\"HighscoreSave\"}", encrypted);
+        Assert.Equal("{\"method\":\"HighscoreSave\"}", he.Decrypt(encrypted));
+    }
+}
