@@ -79,7 +79,7 @@ public class DatabaseStorage
                 {
                    // Return actual error
                     if (onError != null)
-                        onError(ErrorId.UnknownError, www.error, query);
+                        onError(ErrorId.Timeout, www.error, query);
                 }
                 break;
             }
