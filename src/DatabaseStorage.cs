@@ -79,7 +79,7 @@ public class DatabaseStorage
                 {
                    // Return actual error
                     if (onError != null)
-                        onError(ErrorId.Timeout, www.error, query);
+                        onError(ErrorId.UnknownError, www.error, query);
                 }
                 break;
             }

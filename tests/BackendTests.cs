@@ -13,23 +13,10 @@ public class BackendTests
 {
     static readonly (string rootUrl, string key, string iv) S = ScoreServer.ReadSettings();
     static readonly Uri Root = new Uri(S.rootUrl);
-    static ScoreServer server = Start();
-
-    static ScoreServer Start()
-    {
-        World.RunUntil(() => true); // PlayerPrefs go to the tests' own file before the backend's first Awake
-        // Host's default lacks the separator when the base directory has no trailing one (the test host's).
-        Host.resourcesPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-        var s = new ScoreServer(S.rootUrl, S.key, S.iv, "KEY9=uid9");
-        s.Start();
-        return s;
-    }
-
-    static void Restart() { server.Stop(); server = Start(); }
-
     static (T data, ErrorId? error, string msg) Send<T>(IQuery<T> q, bool saveOnFail = false)
     {
         bool done = false; T data = default(T); ErrorId? error = null; string msg = null;
+        Assert.NotNull(World.Server); // started before the first request
         Backend.Instance.Request(q, d => { data = d; done = true; }, (e, m, _) => { error = e; msg = m; done = true; }, saveOnFail);
         Assert.True(World.RunUntil(() => done, 15));
         return (data, error, msg);
@@ -179,7 +166,7 @@ public class BackendTests
     [Fact]
     public void BadRepliesGiveUnknownErrorOrTimeout()
     {
-        server.Stop();
+        World.Server.Stop();
         var l = new TcpListener(IPAddress.Parse(Root.Host), Root.Port);
         l.Start();
         var timeout = Backend.Instance._databaseSettings.Timeout;
@@ -204,29 +191,32 @@ public class BackendTests
         {
             Backend.Instance._databaseSettings.Timeout = timeout;
             l.Stop();
-            server = Start();
+            World.Server.Start();
         }
     }
 
     // J7 and J8: a timed-out save is queued, stored at quit, loaded at the next start and resent by PerformCached.
-    // The server keeps its data only while it runs, so the save goes to a silent listener of its own instead.
     [Fact]
     public void TimedOutSaveIsQueuedStoredLoadedAndResent()
     {
         var s = Login("j8@t").sessionUID;
-        var silent = new TcpListener(IPAddress.Parse(Root.Host), 0);
+        World.Server.Stop();
+        var silent = new TcpListener(IPAddress.Parse(Root.Host), Root.Port);
         silent.Start();
+        var timeout = Backend.Instance._databaseSettings.Timeout;
         try
         {
-            var settings = Backend.Instance._databaseSettings;
-            typeof(Backend.DatabaseSettings).GetField("RootURL").SetValue(settings,
-                new UriBuilder(Root) { Port = ((IPEndPoint)silent.LocalEndpoint).Port }.Uri.ToString());
-            settings.Timeout = 0.5f;
+            Backend.Instance._databaseSettings.Timeout = 0.5f;
             Assert.Equal((ErrorId?)ErrorId.Timeout, Send(new BackendHighscoreSave(s, 88, "J8"), true).error);
+            Backend.Instance._databaseSettings.Timeout = timeout;
             Host.Quit();
             UnityEngine.Object.Destroy(Backend.Instance.gameObject);
         }
-        finally { silent.Stop(); }
+        finally
+        {
+            silent.Stop();
+            World.Server.Start();
+        }
 
         int logged = Host.log.Count;
         Backend.Instance.PerformCached();
@@ -238,7 +228,7 @@ public class BackendTests
     [Fact]
     public void DatabaseScreenLogsInSubmitsAndListsTheRow()
     {
-        Restart(); // an empty server, so the new row is in the top ten
+        World.NewServer(); // an empty server, so the new row is in the top ten
         int logged = Host.log.Count;
         World.Load(Scenes.Database);
         var lines = Host.log.Skip(logged).ToList();

@@ -11,9 +11,18 @@ public static class World
         Host.prefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
     }
 
-    /// <summary>Loads a level as the host would and runs its first frame.</summary>
+    /// <summary>Loads a level as the host would, logged out of Facebook, and runs its first frame.</summary>
     public static void Load(int level)
     {
+        // Destroyed FacebookLoginManagers of earlier loads stay subscribed to the plug-in's
+        // static events; a test process loads the game level many times, the game only once.
+        Prime31.FacebookManager.loginSucceededEvent = null;
+        Prime31.FacebookManager.loginFailedEvent = null;
+        Prime31.FacebookManager.customRequestReceivedEvent = null;
+        Prime31.FacebookManager.customRequestFailedEvent = null;
+        Prime31.FacebookAndroid.logout();
+        FacebookLoginManager._user = null;
+        Time.timeScale = 1;
         Host.LoadLevel(level);
         Host.Frame();
     }
@@ -28,5 +37,43 @@ public static class World
             Host.Run(1 / 60f);
         }
         return true;
+    }
+
+    public static GameObject Find(string name) { return Host.Find(name); }
+    public static T Get<T>(string name) where T : Component { return Host.Find(name).GetComponent<T>(); }
+    public static void Send(string name, string message, object value = null) { Host.Find(name).SendMessage(message, value); }
+
+    /// <summary>Loads the game level, waits for the menu, starts a run and waits until the intro is over.</summary>
+    public static void StartRun()
+    {
+        Load(Scenes.Game);
+        RunUntil(() => Find("MainMenuPanel").activeInHierarchy);
+        Send("GameManager", "StartGame");
+        RunUntil(() => Get<InputHandler>("Player").enabled);
+    }
+
+    static ScoreServer server;
+
+    /// <summary>The score server stand-in on the settings' address (with the key "KEY9", uid "uid9"), started once.</summary>
+    public static ScoreServer Server
+    {
+        get
+        {
+            if (server == null)
+            {
+                var s = ScoreServer.ReadSettings();
+                server = new ScoreServer(s.rootUrl, s.key, s.iv, "KEY9=uid9");
+                server.Start();
+            }
+            return server;
+        }
+    }
+
+    /// <summary>Replaces the score server with an empty one.</summary>
+    public static ScoreServer NewServer()
+    {
+        Server.Stop();
+        server = null;
+        return Server;
     }
 }

@@ -38,7 +38,7 @@ public class ScoreServer
 
     readonly string _prefix;
     readonly HelloEncryption _enc;
-    readonly HttpListener _listener = new HttpListener();
+    HttpListener _listener;
     readonly List<User> _users = new List<User>();
     readonly Dictionary<string, User> _sessions = new Dictionary<string, User>();
     readonly List<Score> _scores = new List<Score>();
@@ -72,11 +72,13 @@ public class ScoreServer
         new ManualResetEvent(false).WaitOne();
     }
 
+    // A stopped server can start again with its data.
     public void Start()
     {
-        _listener.Prefixes.Add(_prefix);
-        _listener.Start();
-        new Thread(Loop) { IsBackground = true }.Start();
+        var listener = _listener = new HttpListener();
+        listener.Prefixes.Add(_prefix);
+        listener.Start();
+        new Thread(() => Loop(listener)) { IsBackground = true }.Start();
     }
 
     public void Stop()
@@ -84,12 +86,12 @@ public class ScoreServer
         _listener.Close();
     }
 
-    void Loop()
+    void Loop(HttpListener listener)
     {
         while (true)
         {
             HttpListenerContext ctx;
-            try { ctx = _listener.GetContext(); }
+            try { ctx = listener.GetContext(); }
             catch { return; }
             try
             {

@@ -27,8 +27,8 @@ namespace UnityEngine
         internal static List<string> guiDrawing = new List<string>();
         internal static readonly List<string> clicks = new List<string>();
         internal static string typed;
-        public static string prefsPath = AppDomain.CurrentDomain.BaseDirectory + "PlayerPrefs.txt";
-        public static string resourcesPath = AppDomain.CurrentDomain.BaseDirectory + "Resources";
+        public static string prefsPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PlayerPrefs.txt");
+        public static string resourcesPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
 
         internal static float RealTime { get { return (float)clock.Elapsed.TotalSeconds; } }
 
