@@ -24,6 +24,8 @@ public class PlayerScoreHandler : MonoBehaviour
 		BlackBox.Set<float>("TIME", 0f);
 		BlackBox.Set<float>("DISTANCE", 0f);
 		BlackBox.Set<string>("SECRET", System.Guid.NewGuid().ToString());
+		// GameManager logs the run's last chunk at StopGame; none is entered yet.
+		BlackBox.Set<string>("CHUNK", string.Empty);
 		foreach(string key in countKeys)
 			BlackBox.Set<int>(key, 0);
 		
