@@ -18,7 +18,6 @@ public static partial class Scenes
         var facebook = root.AddComponent<FacebookLoginManager>();
         var characters = root.AddComponent<CharacterSelectionManager>();
         var leaderboard = root.AddComponent<LeaderboardManager>();
-        var audioToggle = root.AddComponent<AudioToggle>();
         root.AddComponent<AudioPlayerPrefsHandler>();
         root.AddComponent<SetTargetFPS>();
         var r = root.transform;
@@ -54,8 +53,9 @@ public static partial class Scenes
         var popup = Make("LanguagePopup", menu);
         popup.AddComponent<UIPopupList>();
         popup.AddComponent<LanguageSelection>();
-        audioToggle.audioActiveGameObject = Make("AudioOn", menu);
-        audioToggle.audioInactiveGameObject = Make("AudioOff", menu);
+        var audioToggle = Make("AudioButton", menu).AddComponent<AudioToggle>();
+        audioToggle.audioActiveGameObject = Make("AudioOn", audioToggle.transform);
+        audioToggle.audioInactiveGameObject = Make("AudioOff", audioToggle.transform);
         var content = Make("DynamicContent", menu);
         var dynamic = content.AddComponent<DynamicContentManager>();
         dynamic.defaultTexture = new Texture2D(1, 1);
@@ -252,10 +252,10 @@ public static partial class Scenes
 
         // Water
         var water = Make("Water", r);
-        var waterRenderer = water.AddComponent<MeshRenderer>();
-        water.AddComponent<AnimateMaterial>().targetMaterial = waterRenderer.material;
+        var waterMaterial = water.AddComponent<MeshRenderer>().material = new Material { name = "Water" };
         water.AddComponent<AnimateUVOffset>();
-        water.AddComponent<RuntimeTwirlyfier>().material = new Material { name = "Twirly" };
+        water.AddComponent<RuntimeTwirlyfier>().material = waterMaterial;
+        Make("Foam", water.transform).AddComponent<AnimateMaterial>().targetMaterial = new Material { name = "Foam" };
         var waterEffect = Make("WaterEffect", r);
         waterEffect.AddComponent<ParticleEmitter>();
         waterEffect.AddComponent<WaterEffectConstraint>();

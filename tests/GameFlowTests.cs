@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The game's flow (J15-J17, J24-J27, J30-J35) through the example's game scene.
+public class GameFlowTests
+{
+    static GameObject F(string name) { return World.Find(name); }
+    static bool On(string name) { return F(name).activeInHierarchy; }
+    static List<string> Views { get { return Google.analytics.pageViews; } }
+    static bool Near(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < 0.01f; }
+    static Chunk[] Chunks() { return F("Level").GetComponentsInChildren<Chunk>(true).Where(c => c.isActive).ToArray(); }
+
+    // The panel (or background) the PanelManager shows: flagged active and its object on.
+    static int Shown(bool background = false)
+    {
+        var pm = World.Get<PanelManager>("GameManager");
+        return Array.FindIndex(background ? pm.backgroundPanels : pm.panels, p => p.isActive && p.tweenTargets[0].activeInHierarchy);
+    }
+
+    static void Menu()
+    {
+        World.Load(Scenes.Game);
+        World.RunUntil(() => Shown() == 0);
+    }
+
+    [Fact] // J15
+    public void SplashLoadsTheGameIntoTheSwedishMainMenu()
+    {
+        Views.Clear();
+        World.Load(Scenes.Splash);
+        Assert.True(World.RunUntil(() => Application.loadedLevel == Scenes.Game && Shown() == 0, 2));
+        Assert.Null(F("Splash"));
+        Assert.Equal(0, Shown(true));
+        Assert.True(World.RunUntil(() => World.Get<UILabel>("PlayLabel").text == "SPELA", 1));
+        Assert.Equal(new[] { "Android/se/gui/start/" }, Views);
+        Assert.True(World.Get<AudioSource>("Music0").isPlaying);
+        Assert.False(World.Get<AudioSource>("Music1").isPlaying);
+    }
+
+    [Fact] // J16, J34 MusicHandler cross-fade and TransformationResetHandler
+    public void StartGameBuildsTheLevelAndActivatesThePlayerAfterItsIntro()
+    {
+        Menu();
+        var reference = F("PlayerReference").transform;
+        reference.position = new Vector3(3, 0, 3);
+        World.Send("GameManager", "StartGame");
+        Assert.Equal(1, Shown());
+        Assert.Equal(2, Shown(true));
+        Assert.True(Near(Vector3.zero, reference.position));
+        var chunks = Chunks();
+        Assert.Equal(4, chunks.Length);
+        Assert.Contains(chunks, c => c.name == "StartChunk");
+        Assert.Contains(chunks, c => c.name.StartsWith("Chunk0_") && Near(c.transform.position, Vector3.zero));
+        Assert.True(World.Get<Camera>("GameCamera").enabled);
+        Assert.False(World.Get<Camera>("DummyCamera").enabled);
+        Assert.Contains("Android/se/game/start/", Views);
+        AudioSource music0 = World.Get<AudioSource>("Music0"), music1 = World.Get<AudioSource>("Music1");
+        Assert.True(music0.isPlaying && music1.isPlaying && music1.volume == 0);
+        var input = World.Get<InputHandler>("Player");
+        Assert.False(input.enabled);
+        Assert.True(World.RunUntil(() => input.enabled, 3));
+        Assert.False(World.Get<Rigidbody>("Player").isKinematic);
+        Assert.False(music0.isPlaying);
+        Assert.Equal(1f, music1.volume);
+    }
+
+    [Fact] // J17
+    public void LeavingAChunkPlacesTheNextAndEnteringOneRecordsIt()
+    {
+        Menu();
+        World.Send("GameManager", "StartGame");
+        var player = F("Player");
+        var builder = World.Get<LevelBuilder>("Level");
+        var queue = Chunks().OrderBy(c => c.transform.position.z).ToList();
+        Host.TriggerEnter(queue[1].gameObject, player);
+        Host.TriggerEnter(queue[2].gameObject, player);
+        Assert.Equal(queue[2].name, BlackBox.Get<string>("CHUNK"));
+        Assert.Equal(20f, BlackBox.Get<float>("DISTANCE"), 3);
+
+        // Two chunks were placed with the first; a turn tile comes every chunksPerTurn placements,
+        // chunks of difficulty 1 only after chunksPerLevel placements.
+        var placed = new List<string>();
+        for (int n = 3; n <= 40; n++)
+        {
+            var next = queue.Last().nextPosition.position;
+            Host.TriggerExit(queue[0].gameObject, player);
+            queue.RemoveAt(0);
+            if (n == 3) Assert.False(On("StartChunk"));
+            var added = Chunks().Except(queue).Single();
+            Assert.True(Near(next, added.transform.position));
+            Assert.Equal(n % builder.chunksPerTurn == 0, added.name.StartsWith("Turn"));
+            if (n <= builder.chunksPerLevel) Assert.DoesNotContain("Chunk1_", added.name);
+            placed.Add(added.name);
+            queue.Add(added);
+        }
+        Assert.Contains(placed, name => name.StartsWith("Chunk1_"));
+    }
+
+    [Fact] // J24, J33, J34 obstacle, GUIBackgroundSwitcher, DisableGameObjectOnLoggedOut
+    public void TwoHitsEndTheRunWithTheSummaryAfterTheDelay()
+    {
+        World.StartRun();
+        Views.Clear();
+        var player = F("Player");
+        var chunk = Chunks().First(c => Near(c.transform.position, Vector3.zero));
+        Host.TriggerEnter(chunk.gameObject, player);
+        var obstacle = F(chunk.name + "Obstacle");
+        Host.TriggerEnter(obstacle, player);
+        Assert.True(obstacle.GetComponent<AudioSource>().isPlaying);
+        Assert.True(obstacle.animation["ObstacleHit"].enabled);
+        Host.TriggerEnter(obstacle, player);
+        Assert.Equal(new[] { "Android/se/game/end/", "Android/se/game/die/" + chunk.name }, Views);
+        Assert.Equal(5, Shown());
+        Assert.Equal(1, Shown(true));
+        Assert.True(World.RunUntil(() => Shown() == 3, 2));
+        Assert.Empty(Chunks());
+        Assert.True(player.rigidbody.isKinematic);
+        Assert.True(Near(Vector3.zero, player.transform.position));
+        Assert.False(World.Get<Camera>("GameCamera").enabled);
+        Assert.False(On("ShareButton"));
+        Assert.True(World.RunUntil(() => !World.Get<AudioSource>("Music1").isPlaying, 2));
+        Assert.True(World.Get<AudioSource>("Music0").isPlaying);
+        Assert.True(World.Get<UISprite>("DefaultBackground").enabled);
+        Assert.False(World.Get<UISprite>("OtherBackground").enabled);
+    }
+
+    [Fact] // J25
+    public void PauseResumeAndQuitFromPause()
+    {
+        World.StartRun();
+        Host.Pause(true);
+        Assert.Equal(2, Shown());
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(World.RunUntil(() => AudioListener.volume == 0.2f, 1));
+        Assert.Equal(0.2f, AudioToggle.GetStandardVolume());
+        World.Send("GameManager", "ResumeGame");
+        Assert.Equal(1, Shown());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(World.RunUntil(() => AudioListener.volume == 1f, 1));
+        // The run counts as playing again half a second after resuming; then paused and quit.
+        Host.Run(0.6f);
+        World.Send("GameManager", "PauseGame");
+        World.Send("GameManager", "StopGameFromPause");
+        Assert.Equal(5, Shown());
+        Assert.True(World.RunUntil(() => Shown() == 0, 2));
+        Assert.Empty(Chunks());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1f, AudioListener.volume);
+        Host.Pause(true);
+        Assert.Equal(0, Shown());
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact] // J26
+    public void ChoosingACharacterSwapsItsMeshesSoundsAndSprites()
+    {
+        Menu();
+        foreach (var who in new[] { "Woman", "Man" })
+        {
+            World.Send("GameManager", "Choose" + who);
+            Assert.Equal(who, World.Get<SkinnedMeshRenderer>("Model").sharedMesh.name);
+            Assert.Equal("Bridge" + who, World.Get<MeshFilter>("PersonOnBridge").mesh.name);
+            Assert.Same(F("DeathEffect" + who), World.Get<PlayerParticleHandler>("Player").deathEffect);
+            Assert.Same(World.Get<AudioSource>(who + "PhoneAudio"), World.Get<LevelBuilder>("Level").ladyFromThreeSound);
+            Assert.Equal(who == "Man" ? 1f : 1.3f, World.Get<AudioSource>("SmallJumpAudio").pitch);
+            Assert.Equal(who + "Summary", World.Get<UITexture>("SummarySprite").mainTexture.name);
+            Assert.Equal(who + "Phone", World.Get<UITexture>("PhoneSprite").mainTexture.name);
+        }
+    }
+
+    [Fact] // J27
+    public void HowToPlayAndTermsOpenFromTheMenu()
+    {
+        Menu();
+        World.Send("GameManager", "ShowHowToPlay");
+        Assert.Equal(5, Shown());
+        Assert.Equal(3, Shown(true));
+        World.Send("GameManager", "ShowTOC");
+        Assert.Equal("Web view: " + World.Get<GameManager>("GameManager").tocURL, Host.log.Last());
+    }
+
+    [Fact] // J30
+    public void AudioToggleMutesAndTheStoredStateIsAppliedAtTheNextLoad()
+    {
+        Action toggle = () => ((AudioToggle)UnityEngine.Object.FindObjectsOfType(typeof(AudioToggle)).Single()).SendMessage("OnToggle");
+        Menu();
+        toggle();
+        Assert.True(On("AudioOff") && !On("AudioOn"));
+        Assert.Equal(0, PlayerPrefs.GetInt("AudioToggle"));
+        Assert.Equal(0f, AudioListener.volume);
+        AudioToggle.SetStandardVolume(0.5f);
+        Assert.Equal(0f, AudioListener.volume);
+        toggle();
+        Assert.True(On("AudioOn") && !On("AudioOff"));
+        Assert.Equal(1, PlayerPrefs.GetInt("AudioToggle"));
+        Assert.Equal(0.5f, AudioListener.volume);
+        AudioToggle.SetStandardVolume(1f);
+
+        toggle();
+        AudioListener.volume = 1f; // as a new launch finds it
+        Menu();
+        Assert.Equal(0f, AudioListener.volume);
+        var muteShown = World.RunUntil(() => On("AudioOff") && !On("AudioOn"), 1);
+        toggle(); // sound back on for the other tests
+        Assert.True(muteShown);
+    }
+
+    [Fact] // J31
+    public void PhrasesLabelsAndTheLanguagePopup()
+    {
+        Menu();
+        Host.Frame(); // the labels' Start
+        Assert.Equal("(L): NO_SUCH_KEY", Globalizer.GetLocalizedPhrase("NO_SUCH_KEY"));
+        World.Get<ComponentLocalizer>("HowToPlayLabel").forceLowercase = true;
+        var both = World.Get<ComponentLocalizer>("LeaderboardLabel");
+        both.forceUppercase = both.forceLowercase = true;
+        both.phraseKey = "missing";
+        Globalizer.LoadLanguage("en");
+        Assert.Equal("PLAY", World.Get<UILabel>("PlayLabel").text);
+        Assert.Equal("how to play", World.Get<UILabel>("HowToPlayLabel").text);
+        Assert.Equal("(L): MISSING", World.Get<UILabel>("LeaderboardLabel").text);
+        Globalizer.LoadLanguage("sv");
+        var popup = World.Get<UIPopupList>("LanguagePopup");
+        Assert.Equal(new[] { "sv", "en" }, popup.items);
+        Assert.Equal("sv", popup.selection);
+        popup.selection = "en";
+        Assert.Equal("en", Localization.instance.currentLanguage);
+    }
+
+    [Fact] // J32, J33
+    public void DynamicContentLoadsItsImageAndOpensItsLink()
+    {
+        Menu();
+        var button = World.Get<UIButton>("DynamicContentButton");
+        Assert.False(button.enabled);
+        Assert.True(World.RunUntil(() => button.enabled, 3));
+        var content = World.Get<DynamicContentManager>("DynamicContent");
+        Assert.Equal(content.dynamicContent[0].imageURL, content.uiTexture.mainTexture.name);
+        World.Send("DynamicContent", "DoLink");
+        Assert.Equal("Android/se/gui/start/dynamic/", Views.Last());
+        Assert.Equal("OpenURL: " + content.dynamicContent[0].linkURL, Host.log.Last());
+    }
+
+    [Fact] // J34
+    public void ViewHelpersInTheMenu()
+    {
+        Menu();
+        Assert.Equal(30, Application.targetFrameRate);
+        var rect = World.Get<Camera>("ViewportCamera").rect; // anchors at (100,600) and (500,200) on 800x480
+        Assert.True(Mathf.Abs(rect.x - 0.125f) + Mathf.Abs(rect.y - 200f / 480) + Mathf.Abs(rect.width - 0.5f) + Mathf.Abs(rect.height - 400f / 480) < 1e-4f);
+
+        var water = F("Water");
+        Assert.NotNull(water.GetComponent<Twirly>());
+        Assert.True(water.renderer.material.matrices.ContainsKey("_MV") && water.renderer.material.matrices.ContainsKey("_IMV"));
+
+        var player = F("Player").transform;
+        var fin = World.Get<Animation>("Fin")["FinSwing"];
+        var splash = World.Get<ParticleSystem>("SplashParticles");
+        player.position = new Vector3(3, 0.25f, 7);
+        Host.Frame();
+        Assert.Equal(0.25f, fin.normalizedTime, 4);
+        Assert.False(splash.enableEmission);
+        var effect = F("WaterEffect").transform.position;
+        Assert.True(effect.x == 3 && effect.z == 7);
+        player.position = new Vector3(0, -1, 0);
+        Host.Frame();
+        Assert.Equal(0f, fin.normalizedTime);
+        Assert.True(splash.enableEmission);
+
+        var chunk = F("Chunk0_0");
+        var silver = F("Chunk0_0Silver").transform;
+        chunk.SetActiveRecursively(true);
+        silver.localPosition = Vector3.one;
+        chunk.SetActiveRecursively(false);
+        chunk.SetActiveRecursively(true);
+        Assert.True(Near(new Vector3(0, 0, 10), silver.localPosition));
+
+        var model = F("Model");
+        model.SetActiveRecursively(false);
+        model.SetActiveRecursively(true);
+        Assert.False(model.renderer.enabled);
+        Host.Frame();
+        Assert.True(model.renderer.enabled);
+
+        var terms = World.Get<UIButton>("TermsButton");
+        terms.isEnabled = false;
+        Assert.True(World.RunUntil(() => terms.GetComponent<UISprite>().color.Equals(terms.disabledColor), 1));
+        terms.enabled = false;
+        terms.gameObject.SetActiveRecursively(false);
+        terms.gameObject.SetActiveRecursively(true);
+        Assert.True(terms.enabled);
+
+        // The water's material scrolls (AnimateUVOffset), and AnimateMaterial puts its offsets on its material.
+        var scrolled = World.Get<MeshRenderer>("Water").sharedMaterial;
+        var animated = (AnimateMaterial)UnityEngine.Object.FindObjectsOfType(typeof(AnimateMaterial)).Single();
+        animated.yOffset = 0.25f;
+        float x = scrolled.mainTextureOffset.x;
+        Host.Frame();
+        Assert.Equal(x - 5f / 60, scrolled.mainTextureOffset.x, 4);
+        Assert.Equal(0.25f, animated.targetMaterial.mainTextureOffset.y);
+    }
+
+    [Fact] // J34 CameraConstraint
+    public void CameraIntroFollowTurnAndShake()
+    {
+        Menu();
+        World.Send("GameManager", "StartGame");
+        var rig = F("CameraRig").transform;
+        var player = F("Player").transform;
+        Assert.True(rig.GetComponent<Animation>()["CameraIntro"].enabled);
+        Func<Vector3> follow = () => { var p = player.position + new Vector3(0, 3, -8); return new Vector3(p.x, 3, p.z); };
+        Assert.True(World.RunUntil(() => !rig.GetComponent<Animation>().isPlaying && Near(rig.position, follow()), 4));
+        Host.Frame();
+        Assert.True(Near(rig.position, follow()));
+        World.Send("CameraRig", "DoTurn", 90f);
+        Assert.True(World.RunUntil(() => Mathf.Abs(rig.eulerAngles.y - 90) < 0.01f, 2));
+        var shake = F("GameCamera").transform;
+        World.Send("CameraRig", "DoCameraShake");
+        Host.Frame();
+        Assert.NotEqual(Vector3.zero, shake.localPosition);
+        Assert.True(World.RunUntil(() => shake.localPosition == Vector3.zero, 1));
+    }
+
+    class Counter
+    {
+        public int n;
+        public override int GetHashCode() { return n; }
+    }
+
+    [Fact] // J35
+    public void BlackBoxReportsAValueChangedBehindItsBack()
+    {
+        string cheated = null;
+        BlackBox.onCheater = key => cheated = key;
+        var counter = new Counter { n = 1 };
+        BlackBox.Set("J35", counter);
+        Assert.Same(counter, BlackBox.Get<Counter>("J35"));
+        Assert.Null(cheated);
+        counter.n = 2;
+        Assert.Same(counter, BlackBox.Get<Counter>("J35"));
+        Assert.Equal("J35", cheated);
+    }
+}
