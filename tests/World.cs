@@ -62,8 +62,9 @@ public static class World
             if (server == null)
             {
                 var s = ScoreServer.ReadSettings();
-                server = new ScoreServer(s.rootUrl, s.key, s.iv, "KEY9=uid9");
-                server.Start();
+                var started = new ScoreServer(s.rootUrl, s.key, s.iv, "KEY9=uid9");
+                started.Start();
+                server = started;
             }
             return server;
         }
