@@ -13,31 +13,15 @@ public class BackendTests
 {
     static readonly (string rootUrl, string key, string iv) S = ScoreServer.ReadSettings();
     static readonly Uri Root = new Uri(S.rootUrl);
-    static (T data, ErrorId? error, string msg) Send<T>(IQuery<T> q, bool saveOnFail = false)
-    {
-        bool done = false; T data = default(T); ErrorId? error = null; string msg = null;
-        Assert.NotNull(World.Server); // started before the first request
-        Backend.Instance.Request(q, d => { data = d; done = true; }, (e, m, _) => { error = e; msg = m; done = true; }, saveOnFail);
-        Assert.True(World.RunUntil(() => done, 15));
-        return (data, error, msg);
-    }
-
-    static T Ask<T>(IQuery<T> q)
-    {
-        var r = Send(q);
-        Assert.True(r.error == null, r.error + " " + r.msg);
-        return r.data;
-    }
-
     static BackendUserVO Login(string email, string firstName = "", string fb = "")
     {
-        return Ask(new BackendUserCreateOrLogin(Backend.LoginType.Email, firstName, email: email, facebookId: fb));
+        return World.Ask(new BackendUserCreateOrLogin(Backend.LoginType.Email, firstName, email: email, facebookId: fb));
     }
 
     static string Scored(string email, int score, string country, string fb = "")
     {
         var s = Login(email, fb: fb).sessionUID;
-        Assert.True(Ask(new BackendHighscoreSave(s, score, country)));
+        Assert.True(World.Ask(new BackendHighscoreSave(s, score, country)));
         return s;
     }
 
@@ -71,7 +55,7 @@ public class BackendTests
         Scored("j2b@t", 70, "J2");
         Scored("j2c@t", 60, "J2");
         Scored("j2d@t", 90, "XX");
-        Assert.Equal("1:j2b@t 2:j2c@t", Rows(Ask(new BackendHighscoreTopList(2, "J2"))));
+        Assert.Equal("1:j2b@t 2:j2c@t", Rows(World.Ask(new BackendHighscoreTopList(2, "J2"))));
     }
 
     // J3
@@ -79,7 +63,7 @@ public class BackendTests
     public void ContestListHoldsTheScore()
     {
         Scored("j3@t", 40, "J3");
-        var rows = Ask(new BackendHighscoreContestList(10, "J3"));
+        var rows = World.Ask(new BackendHighscoreContestList(10, "J3"));
         Assert.Equal("1:j3@t", Rows(rows));
         Assert.Equal(40, rows[0].score);
     }
@@ -91,8 +75,8 @@ public class BackendTests
         var me = Scored("j4a@t", 10, "J4", "f4a");
         Scored("j4b@t", 30, "J4", "f4b");
         Scored("j4c@t", 20, "J4", "f4c");
-        Assert.True(Ask(new BackendUserUpdateFriendList(me, new ArrayList { "f4b" })));
-        Assert.Equal("1:j4b@t 2:j4a@t", Rows(Ask(new BackendHighscoreTopFriendList(me, 10, "J4"))));
+        Assert.True(World.Ask(new BackendUserUpdateFriendList(me, new ArrayList { "f4b" })));
+        Assert.Equal("1:j4b@t 2:j4a@t", Rows(World.Ask(new BackendHighscoreTopFriendList(me, 10, "J4"))));
     }
 
     // J5: the rows around the player, with their positions in the whole list.
@@ -103,7 +87,7 @@ public class BackendTests
         Scored("j5b@t", 30, "J5");
         var me = Scored("j5c@t", 20, "J5");
         Scored("j5d@t", 10, "J5");
-        Assert.Equal("2:j5b@t 3:j5c@t 4:j5d@t", Rows(Ask(new BackendHighscoreUserList(me, 1, 1, "J5"))));
+        Assert.Equal("2:j5b@t 3:j5c@t 4:j5d@t", Rows(World.Ask(new BackendHighscoreUserList(me, 1, 1, "J5"))));
     }
 
     // J6: the rows around the player among friends only.
@@ -114,8 +98,8 @@ public class BackendTests
         Scored("j6b@t", 30, "J6", "f6b");
         Scored("j6c@t", 40, "J6", "f6c");
         Scored("j6d@t", 10, "J6", "f6d");
-        Ask(new BackendUserUpdateFriendList(me, new ArrayList { "f6b", "f6d" }));
-        Assert.Equal("1:j6b@t 2:j6a@t", Rows(Ask(new BackEndHighscoreUserFriendList(me, 1, 0, "J6"))));
+        World.Ask(new BackendUserUpdateFriendList(me, new ArrayList { "f6b", "f6d" }));
+        Assert.Equal("1:j6b@t 2:j6a@t", Rows(World.Ask(new BackEndHighscoreUserFriendList(me, 1, 0, "J6"))));
     }
 
     // J7: the saved score and its values come back in the rows.
@@ -123,8 +107,8 @@ public class BackendTests
     public void SavedScoreShowsInTheRows()
     {
         var s = Login("j7@t").sessionUID;
-        Assert.True(Ask(new BackendHighscoreSave(s, 123, "J7", "", 1, "", 1, 2, 3, 4, 5, 6, 7, 8, 9)));
-        var row = Ask(new BackendHighscoreTopList(10, "J7")).Single();
+        Assert.True(World.Ask(new BackendHighscoreSave(s, 123, "J7", "", 1, "", 1, 2, 3, 4, 5, 6, 7, 8, 9)));
+        var row = World.Ask(new BackendHighscoreTopList(10, "J7")).Single();
         Assert.Equal(new[] { 123, 1, 9 }, new[] { row.score, row.value1, row.value9 });
     }
 
@@ -132,16 +116,16 @@ public class BackendTests
     [Fact]
     public void KeyGivesUidThenUsedAfterConsume()
     {
-        Assert.Equal("uid9", Ask(new BackendKeyQuery("KEY9")));
-        Assert.True(Ask(new BackendKeyUpdate("KEY9", "j9@t")));
-        Assert.Equal("USED", Ask(new BackendKeyQuery("KEY9")));
+        Assert.Equal("uid9", World.Ask(new BackendKeyQuery("KEY9")));
+        Assert.True(World.Ask(new BackendKeyUpdate("KEY9", "j9@t")));
+        Assert.Equal("USED", World.Ask(new BackendKeyQuery("KEY9")));
     }
 
     // J12: the server's error reaches onError with its type and message.
     [Fact]
     public void ServerErrorGoesToOnError()
     {
-        var r = Send(new BackendHighscoreUserList("nosession"));
+        var r = World.Request(new BackendHighscoreUserList("nosession"));
         Assert.Equal(ErrorId.UnknownError, r.error);
         Assert.Equal("Unknown session nosession", r.msg);
     }
@@ -174,17 +158,17 @@ public class BackendTests
         {
             var text = new HelloEncryption(S.key, S.iv).Encrypt("Service unavailable");
             Answer(l, "HTTP/1.1 200 OK\r\nContent-Length: " + text.Length + "\r\nConnection: close\r\n\r\n" + text);
-            var r = Send(new BackendHighscoreTopList());
+            var r = World.Request(new BackendHighscoreTopList());
             Assert.Equal((ErrorId?)ErrorId.UnknownError, r.error);
             Assert.Equal("Service unavailable", r.msg);
 
             Answer(l, "HTTP/1.1 500 Internal Server Error\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
-            r = Send(new BackendHighscoreTopList());
+            r = World.Request(new BackendHighscoreTopList());
             Assert.Equal((ErrorId?)ErrorId.UnknownError, r.error);
             Assert.StartsWith("500", r.msg);
 
             Backend.Instance._databaseSettings.Timeout = 0.5f;
-            r = Send(new BackendHighscoreTopList());
+            r = World.Request(new BackendHighscoreTopList());
             Assert.Equal((ErrorId?)ErrorId.Timeout, r.error);
         }
         finally
@@ -207,7 +191,7 @@ public class BackendTests
         try
         {
             Backend.Instance._databaseSettings.Timeout = 0.5f;
-            Assert.Equal((ErrorId?)ErrorId.Timeout, Send(new BackendHighscoreSave(s, 88, "J8"), true).error);
+            Assert.Equal((ErrorId?)ErrorId.Timeout, World.Request(new BackendHighscoreSave(s, 88, "J8"), true).error);
             Backend.Instance._databaseSettings.Timeout = timeout;
             Host.Quit();
             UnityEngine.Object.Destroy(Backend.Instance.gameObject);
@@ -221,7 +205,7 @@ public class BackendTests
         int logged = Host.log.Count;
         Backend.Instance.PerformCached();
         Assert.True(World.RunUntil(() => Host.log.Skip(logged).Contains("Cached query success")));
-        Assert.Equal(88, Ask(new BackendHighscoreTopList(10, "J8")).Single().score);
+        Assert.Equal(88, World.Ask(new BackendHighscoreTopList(10, "J8")).Single().score);
     }
 
     // J14 and J13's log: the database test screen logs in, submits and lists the row; HelloEncryptionTest logs its round trip.

@@ -49,26 +49,16 @@ public class GameplayTests
         True(World.RunUntil(() => Active("SummaryPanel"), 3));
     }
 
-    static T Ask<T>(IQuery<T> q)
-    {
-        GC.KeepAlive(World.Server);
-        bool done = false; T data = default(T); string error = null;
-        Backend.Instance.Request(q, d => { data = d; done = true; }, (e, m, _) => { error = e + " " + m; done = true; });
-        True(World.RunUntil(() => done, 10));
-        Assert.Null(error);
-        return data;
-    }
-
     // A Facebook user on the server with a score, saved through Backend.
     static void Scored(string fb, int score)
     {
-        var user = Ask(new BackendUserCreateOrLogin(Backend.LoginType.Facebook, "F" + fb, "L", facebookId: fb));
-        True(Ask(new BackendHighscoreSave(user.sessionUID, score)));
+        var user = World.Ask(new BackendUserCreateOrLogin(Backend.LoginType.Facebook, "F" + fb, "L", facebookId: fb));
+        True(World.Ask(new BackendHighscoreSave(user.sessionUID, score)));
     }
 
     static int? Best(string fb)
     {
-        var row = Ask(new BackendHighscoreTopList(1000)).FirstOrDefault(r => r.facebookID == fb);
+        var row = World.Ask(new BackendHighscoreTopList(1000)).FirstOrDefault(r => r.facebookID == fb);
         return row == null ? (int?)null : row.score;
     }
 
@@ -274,7 +264,7 @@ public class GameplayTests
         string me = NewId();
         Scored(NewId(), 2000000000);
         Scored(me, 2000000001);
-        var top = Ask(new BackendHighscoreTopList(5));
+        var top = World.Ask(new BackendHighscoreTopList(5));
         World.Send("GameManager", "ShowLeaderboard");
         True(Active("LeaderboardPanel"));
         Assert.Equal("Android/se/gui/leaderboard/top/", Google.analytics.pageViews.Last());
@@ -309,7 +299,7 @@ public class GameplayTests
         True(World.Get<UIButton>("ShareButton").enabled);
         Assert.Equal(me, FacebookLoginManager._user.facebookId);
         var session = FacebookLoginManager._user.sessionUID;
-        True(World.RunUntil(() => Ask(new BackendHighscoreTopFriendList(session)).Any(r => r.facebookID == friend)));
+        True(World.RunUntil(() => World.Ask(new BackendHighscoreTopFriendList(session)).Any(r => r.facebookID == friend)));
 
         World.Send("GameManager", "LoginLogoutFacebook");
         True(World.RunUntil(() => FacebookLoginManager._user == null));

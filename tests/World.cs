@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Runs the example's scenes in the test process, with PlayerPrefs in a file of its own.</summary>
 public static class World
@@ -50,6 +51,24 @@ public static class World
         RunUntil(() => Find("MainMenuPanel").activeInHierarchy);
         Send("GameManager", "StartGame");
         RunUntil(() => Get<InputHandler>("Player").enabled);
+    }
+
+    /// <summary>Sends a query through the game's Backend to the score server and waits for its answer.</summary>
+    public static (T data, ErrorId? error, string msg) Request<T>(IQuery<T> q, bool saveOnFail = false)
+    {
+        bool done = false; T data = default(T); ErrorId? error = null; string msg = null;
+        Assert.NotNull(Server); // started before the first request
+        Backend.Instance.Request(q, d => { data = d; done = true; }, (e, m, _) => { error = e; msg = m; done = true; }, saveOnFail);
+        Assert.True(RunUntil(() => done, 15));
+        return (data, error, msg);
+    }
+
+    /// <summary>The answer of a query that must succeed.</summary>
+    public static T Ask<T>(IQuery<T> q)
+    {
+        var r = Request(q);
+        Assert.True(r.error == null, r.error + " " + r.msg);
+        return r.data;
     }
 
     static ScoreServer server;
