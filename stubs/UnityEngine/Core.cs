@@ -80,7 +80,6 @@ namespace UnityEngine
             Host.objects.Add(this);
         }
 
-        public bool activeSelf { get { return activeFlag; } }
         public bool activeInHierarchy { get { return activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public void SetActiveRecursively(bool state)
@@ -286,8 +285,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         internal IEnumerable<Transform> Descendants(bool activeOnly = false)
         {

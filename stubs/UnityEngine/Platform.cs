@@ -51,7 +51,7 @@ namespace UnityEngine
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
     }
 
-    public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer, WindowsWebPlayer }
+    public enum RuntimePlatform { Android }
 
     public class AsyncOperation : YieldInstruction
     {
