@@ -79,11 +79,11 @@ namespace UnityEngine
             foreach (var a in Behaviours().OfType<Animation>()) a.Tick(Time.deltaTime);
             foreach (var a in Behaviours().OfType<AudioSource>()) a.Tick(1 / 60f);
             Each(scripts, "LateUpdate");
+            var renderers = Active().SelectMany(g => g.components.OfType<Renderer>()).Where(r => r.enabled).ToList();
             foreach (var cam in Behaviours().OfType<Camera>().ToList())
             {
                 Camera.current = cam;
-                foreach (var r in Active().SelectMany(g => g.components.OfType<Renderer>()).Where(r => r.enabled))
-                    Send(r.gameObject, "OnWillRenderObject", null);
+                foreach (var r in renderers) Send(r.gameObject, "OnWillRenderObject", null);
             }
             Camera.current = null;
             guiDrawing = new List<string>();
