@@ -166,7 +166,6 @@ public static partial class Scenes
         direction.playerTurnVulnerability = turnVulnerability;
         direction.changePlayerDirectionTime = 0.5f;
         var speed = player.AddComponent<PlayerZSpeedController>();
-        speed.referenceTransform = refT;
         player.AddComponent<PlayerStateHandler>();
         player.AddComponent<PlayerScoreHandler>();
 

@@ -2,18 +2,19 @@ using UnityEngine;
 
 public class PlayerZSpeedController : MonoBehaviour
 {
-	public Transform referenceTransform;
 	public float startVelocity = 10f;
 	public float maxVelocity = 20f;
 	public float timeToMaxVelocity = 60f;
 	public float usedVelocity;
 	
+	private Transform ownTransform;
 	private Rigidbody ownRigidbody;
 	private bool isTurning;
 	private float runTime;
 	
 	private void Awake ()
 	{
+		ownTransform = transform;
 		ownRigidbody = rigidbody;
 		usedVelocity = startVelocity;
 	}
@@ -32,8 +33,11 @@ public class PlayerZSpeedController : MonoBehaviour
 		runTime += Time.deltaTime;
 		usedVelocity = Mathf.Lerp(startVelocity, maxVelocity, runTime / timeToMaxVelocity);
 		
+		// Along the fish's own heading, laid flat on the water, so the tilt steers it.
 		float yVelocity = ownRigidbody.velocity.y;
-		Vector3 velocity = referenceTransform.forward * usedVelocity;
+		Vector3 heading = ownTransform.forward;
+		heading.y = 0f;
+		Vector3 velocity = heading.normalized * usedVelocity;
 		ownRigidbody.velocity = new Vector3(velocity.x, yVelocity, velocity.z);
 	}
 	

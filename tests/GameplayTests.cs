@@ -72,15 +72,17 @@ public class GameplayTests
         True(World.RunUntil(() => FacebookLoginManager._user != null));
     }
 
-    // J18: tilt turns the fish and its turn weight; a held touch dives, the release jumps, a touch held while falling into
-    // the water dives with particles and sound, and the fish floats back to the water line.
+    // J18: tilt turns the fish and its turn weight and steers it to one side and back; a held touch dives, the release
+    // jumps, a touch held while falling into the water dives with particles and sound, and the fish floats back.
     [Fact]
     public void TiltTurnsTouchDivesReleaseJumpsAndTheFishFloatsBack()
     {
         Run();
         var anim = P.GetComponent<Animation>();
         Host.SetAcceleration(new Vector3(0, -0.5f, 0));
-        True(World.RunUntil(() => anim["TurnRight"].weight > 0.5f && P.transform.localEulerAngles.y > 5, 3));
+        True(World.RunUntil(() => anim["TurnRight"].weight > 0.5f && P.transform.localEulerAngles.y > 5 && Pos.x > 1, 3));
+        Host.SetAcceleration(new Vector3(0, 0.5f, 0));
+        True(World.RunUntil(() => Pos.x < 0.5f, 3));
         Host.SetAcceleration(Vector3.zero);
         Host.SetButton("mouse0", true);
         True(World.RunUntil(() => Pos.y < -2, 3));
