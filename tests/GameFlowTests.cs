@@ -136,8 +136,10 @@ public class GameFlowTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(World.RunUntil(() => AudioListener.volume == 0.2f, 1));
         Assert.Equal(0.2f, AudioToggle.GetStandardVolume());
+        Host.Run(0.6f); // the game panel goes off once its tween is out; resuming brings it back without the hidden indicators
         World.Send("GameManager", "ResumeGame");
         Assert.Equal(1, Shown());
+        Assert.DoesNotContain(new[] { "MagnetIndicator", "AirTankIndicator", "StopSignIndicator", "LadyFromThree" }, n => World.Find(n).activeInHierarchy);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(World.RunUntil(() => AudioListener.volume == 1f, 1));
         // The run counts as playing again half a second after resuming; then paused and quit.

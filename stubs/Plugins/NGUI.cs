@@ -29,7 +29,19 @@ public class UICamera : MonoBehaviour
 public static class NGUITools
 {
 	public static bool GetActive(GameObject go) { return go && go.activeInHierarchy; }
-	public static void SetActive(GameObject go, bool state) { go.SetActiveRecursively(state); }
+
+	// Switching on activates the object, and its children the same way in turn only when none of them is active itself;
+	// switching off deactivates the object alone, its children keep their own state.
+	public static void SetActive(GameObject go, bool state)
+	{
+		go.SetActive(state);
+		if (!state) return;
+		var t = go.transform;
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).gameObject.activeSelf) return;
+		for (int i = 0; i < t.childCount; i++)
+			SetActive(t.GetChild(i).gameObject, true);
+	}
 }
 
 // Plays from 0 to 1 (forward) or back from 1 to 0 over duration seconds of real time.

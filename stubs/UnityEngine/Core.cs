@@ -82,13 +82,18 @@ namespace UnityEngine
 
         public bool activeInHierarchy { get { return activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
-        public void SetActiveRecursively(bool state)
+        public bool activeSelf { get { return activeFlag; } }
+        public void SetActive(bool state) { SetActive(new[] { this }, state); }
+        public void SetActiveRecursively(bool state) { SetActive(transform.Descendants().Select(t => t.gameObject).ToList(), state); }
+
+        // Sets the given objects' own state; everything below this one that is now inactive loses its coroutines, and
+        // each component whose active state changed gets OnEnable/OnDisable.
+        void SetActive(IList<GameObject> set, bool state)
         {
-            var all = transform.Descendants().Select(t => t.gameObject).ToList();
-            foreach (var g in all) g.activeFlag = state;
-            foreach (var g in all)
+            foreach (var g in set) g.activeFlag = state;
+            foreach (var g in transform.Descendants().Select(t => t.gameObject).ToList())
             {
-                if (!state) Host.routines.RemoveAll(r => r.owner.gameObject == g);
+                if (!g.activeInHierarchy) Host.routines.RemoveAll(r => r.owner.gameObject == g);
                 foreach (var c in g.components.ToList()) Host.Wake(c);
             }
         }
@@ -285,6 +290,8 @@ namespace UnityEngine
         }
 
         public Transform root { get { return _parent == null ? this : _parent.root; } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
 
         internal IEnumerable<Transform> Descendants(bool activeOnly = false)
         {
