@@ -280,6 +280,9 @@ public static partial class Scenes
             builder.difficultyLevels[d] = dl.AddComponent<DifficultyLevel>();
             for (int i = 0; i < 5; i++) Chunk("Chunk" + d + "_" + i, dl.transform, Specials[(d * 5 + i) % Specials.Length]);
         }
+        var transformRope = Trigger<OnTriggerSendMessageWithTransform>("Chunk1_1Rope", Host.Find("Chunk1_1").transform, new Vector3(-2, 0, 4));
+        transformRope.message = "DoShootRope";
+        transformRope.argument = Make("Chunk1_1RopeTarget", transformRope.transform.parent, new Vector3(6, 4, 16)).transform;
         var turns = Make("TurnTiles", level.transform);
         builder.turnTiles = turns.AddComponent<DifficultyLevel>();
         TurnTile("TurnRightTile", turns.transform, 90f, false);

@@ -175,7 +175,8 @@ public class GameplayTests
         Assert.False(torpedo.activeInHierarchy);
     }
 
-    // J22: the rope extends to its target, holds through the turn and retracts when the turn ends.
+    // J22: the rope extends to its target, holds through the turn and retracts when the turn ends; the trigger that sends
+    // DoShootRope with its own target shoots it too.
     [Fact]
     public void RopeExtendsHoldsAndRetractsAfterTheTurn()
     {
@@ -191,6 +192,9 @@ public class GameplayTests
         True(World.RunUntil(() => rope.localScale.z < d - 0.1f, 2));
         Assert.Equal(90f, reference.eulerAngles.y, 1);
         True(World.RunUntil(() => rope.localScale.z == 0, 2));
+        Enter("Chunk1_1Rope");
+        var target = World.Find("Chunk1_1RopeTarget").transform;
+        True(World.RunUntil(() => Math.Abs(rope.localScale.z - Vector3.Distance(target.position, Pos)) < 0.01f, 2));
     }
 
     // J23: hits in the intro are ignored; a hit hurts with effect and shake; a second one kills player, input and camera and
