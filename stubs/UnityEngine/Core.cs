@@ -83,15 +83,17 @@ namespace UnityEngine
         public bool activeInHierarchy { get { return activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public bool activeSelf { get { return activeFlag; } }
-        public void SetActive(bool state) { SetActive(new[] { this }, state); }
-        public void SetActiveRecursively(bool state) { SetActive(transform.Descendants().Select(t => t.gameObject).ToList(), state); }
+        public void SetActive(bool state) { SetActive(state, false); }
+        public void SetActiveRecursively(bool state) { SetActive(state, true); }
 
-        // Sets the given objects' own state; everything below this one that is now inactive loses its coroutines, and
-        // each component whose active state changed gets OnEnable/OnDisable.
-        void SetActive(IList<GameObject> set, bool state)
+        // Sets this object's own state, or with recursive that of every object below it too; everything below that is
+        // now inactive loses its coroutines, and each component whose active state changed gets OnEnable/OnDisable.
+        void SetActive(bool state, bool recursive)
         {
-            foreach (var g in set) g.activeFlag = state;
-            foreach (var g in transform.Descendants().Select(t => t.gameObject).ToList())
+            var all = transform.Descendants().Select(t => t.gameObject).ToList();
+            if (recursive) foreach (var g in all) g.activeFlag = state;
+            else activeFlag = state;
+            foreach (var g in all)
             {
                 if (!g.activeInHierarchy) Host.routines.RemoveAll(r => r.owner.gameObject == g);
                 foreach (var c in g.components.ToList()) Host.Wake(c);
