@@ -81,6 +81,7 @@ public static partial class Scenes
         var share = Button("ShareButton", summary);
         share.gameObject.AddComponent<DisableGameObjectOnLoggedOut>().behavioursToDisable = new Behaviour[] { share };
         facebook.facebookShareBehaviours = new Behaviour[] { share };
+        panels.panels[3].tweenTargets = new[] { summary.gameObject, share.gameObject };
         characters.summarySprite = Make("SummarySprite", summary).AddComponent<UITexture>();
         var switcher = Make("SummaryBackground", summary).AddComponent<GUIBackgroundSwitcher>();
         switcher.defaultBackground = Make("DefaultBackground", switcher.transform).AddComponent<UISprite>();

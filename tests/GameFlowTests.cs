@@ -99,7 +99,7 @@ public class GameFlowTests
         Assert.Contains(placed, name => name.StartsWith("Chunk1_"));
     }
 
-    [Fact] // J24, J33, J34 obstacle, GUIBackgroundSwitcher, DisableGameObjectOnLoggedOut
+    [Fact] // J24, J33, J34 obstacle, GUIBackgroundSwitcher, DisableGameObjectOnLoggedOut logged out and in
     public void TwoHitsEndTheRunWithTheSummaryAfterTheDelay()
     {
         World.StartRun();
@@ -125,6 +125,16 @@ public class GameFlowTests
         Assert.True(World.Get<AudioSource>("Music0").isPlaying);
         Assert.True(World.Get<UISprite>("DefaultBackground").enabled);
         Assert.False(World.Get<UISprite>("OtherBackground").enabled);
+
+        // Logged in, the next run's summary brings the share button back.
+        World.Login("s" + Guid.NewGuid().ToString("N"));
+        World.Send("GameManager", "StartGame");
+        Assert.True(World.RunUntil(() => World.Get<InputHandler>("Player").enabled, 3));
+        obstacle = F(Chunks().First(c => Near(c.transform.position, Vector3.zero)).name + "Obstacle");
+        Host.TriggerEnter(obstacle, player);
+        Host.TriggerEnter(obstacle, player);
+        Assert.True(World.RunUntil(() => Shown() == 3, 2));
+        Assert.True(On("ShareButton") && World.Get<UIButton>("ShareButton").enabled);
     }
 
     [Fact] // J25

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -60,16 +59,6 @@ public class GameplayTests
     {
         var row = World.Ask(new BackendHighscoreTopList(1000)).FirstOrDefault(r => r.facebookID == fb);
         return row == null ? (int?)null : row.score;
-    }
-
-    // Logs in through the Facebook stand-in with the given account and waits for the backend user.
-    static void Login(string fb, params string[] friends)
-    {
-        GC.KeepAlive(World.Server);
-        Prime31.FacebookAndroid.account = new Hashtable { { "id", fb }, { "first_name", "F" + fb }, { "last_name", "L" }, { "email", fb + "@t" },
-            { "friends", new ArrayList(friends.Select(f => new Hashtable { { "uid", f }, { "name", "N" + f } }).ToArray()) } };
-        World.Send("GameManager", "LoginLogoutFacebook");
-        True(World.RunUntil(() => FacebookLoginManager._user != null));
     }
 
     // J18: tilt turns the fish and its turn weight and steers it to one side and back; a held touch dives, the release
@@ -246,7 +235,7 @@ public class GameplayTests
         Die();
         True(BlackBox.Get<bool>("SubmitOnLogin"));
         var fb = NewId();
-        Login(fb);
+        World.Login(fb);
         True(World.RunUntil(() => Best(fb) == 30));
         Assert.False(BlackBox.Get<bool>("SubmitOnLogin"));
 
@@ -286,7 +275,7 @@ public class GameplayTests
         World.Send("GameManager", "HideLeaderboard");
         True(World.RunUntil(() => Active("MainMenuPanel") && !Active("LeaderboardPanel"), 2));
 
-        Login(me);
+        World.Login(me);
         World.Send("GameManager", "ShowLeaderboard");
         var mine = top.Single(r => r.facebookID == me);
         True(World.RunUntil(() => Text("MeLabel") == mine.position + ". " + mine.score));
@@ -300,7 +289,7 @@ public class GameplayTests
         World.Load(Scenes.Game);
         string me = NewId(), friend = NewId();
         Scored(friend, 7);
-        Login(me, friend);
+        World.Login(me, friend);
         Assert.Equal(new[] { "LOGGA UT", "LOGGA UT" }, new[] { Text("LoginLabel"), Text("SummaryLabel") });
         True(World.Get<UIButton>("ShareButton").enabled);
         Assert.Equal(me, FacebookLoginManager._user.facebookId);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +53,16 @@ public static class World
         RunUntil(() => Find("MainMenuPanel").activeInHierarchy);
         Send("GameManager", "StartGame");
         RunUntil(() => Get<InputHandler>("Player").enabled);
+    }
+
+    /// <summary>Logs in through the Facebook stand-in with the given account and waits for the backend user.</summary>
+    public static void Login(string fb, params string[] friends)
+    {
+        GC.KeepAlive(Server);
+        Prime31.FacebookAndroid.account = new Hashtable { { "id", fb }, { "first_name", "F" + fb }, { "last_name", "L" }, { "email", fb + "@t" },
+            { "friends", new ArrayList(friends.Select(f => new Hashtable { { "uid", f }, { "name", "N" + f } }).ToArray()) } };
+        Send("GameManager", "LoginLogoutFacebook");
+        Assert.True(RunUntil(() => FacebookLoginManager._user != null));
     }
 
     /// <summary>Sends a query through the game's Backend to the score server and waits for its answer.</summary>
