@@ -36,6 +36,7 @@ public class BackendUserVO
             lastname = data["lastname"].ToString(),
             employeeNr = data["employeeNr"].ToString(),
             email = data["email"].ToString(),
+            country = data["country"].ToString(),
             status = data["status"].ToString(),
             location = data["location"].ToString(),
             scoreRaw = data["scoreRaw"].ToString(),

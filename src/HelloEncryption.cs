@@ -29,7 +29,7 @@ public class HelloEncryption
     /// <param name="stringToEncrypt">ASCII (preferred) or UTF-8 encoded</param>
     public string Encrypt(string stringToEncrypt)
     {
-        byte[] toEncryptArray = Encoding.ASCII.GetBytes(stringToEncrypt);
+        byte[] toEncryptArray = Encoding.UTF8.GetBytes(stringToEncrypt);
         RijndaelManaged rDel = new RijndaelManaged();
         rDel.Padding = PaddingMode.PKCS7;
         rDel.Mode = CipherMode.ECB; 
@@ -49,7 +49,7 @@ public class HelloEncryption
     /// Decrypt string
     /// </summary>
     /// <param name="stringToDecrypt">Base64 String</param>
-    /// <returns>ASCII Encoded String</returns>
+    /// <returns>UTF-8 decoded string</returns>
     public string Decrypt(string stringToDecrypt)
     {
         if (stringToDecrypt.Length == 0)
@@ -69,7 +69,7 @@ public class HelloEncryption
         CryptoStream cs = new CryptoStream(ms, cTransform, CryptoStreamMode.Read);
         byte[] resultArray = new byte[toEncryptArray.Length];
         int bytesRead = cs.Read(resultArray, 0, resultArray.Length);
-        return Encoding.ASCII.GetString(resultArray, 0, bytesRead);
+        return Encoding.UTF8.GetString(resultArray, 0, bytesRead);
     }
 
 }

@@ -7,6 +7,7 @@ public class HighscoreEntry : MonoBehaviour
 	public UILabel nameLabel;
 	public UILabel scoreLabel;
 	private GameObject ownGameObject;
+	private WWW www;
 
 	void Awake()
 	{
@@ -36,21 +37,24 @@ public class HighscoreEntry : MonoBehaviour
 		
 		// Stops an earlier download so a slow reply cannot overwrite this row's picture.
 		StopAllCoroutines();
+		if (www != null)
+			www.Dispose();
 		StartCoroutine(UpdateTexture(url));
 	}
 	
 	IEnumerator UpdateTexture(string url)
 	{
-		WWW www = new WWW(url);
+		www = new WWW(url);
 		yield return www;
 		if (www.error != null)
 		{
 			Debug.Log(www.error);
 		}
 		
-		if (www.texture != null && www.error == null)
+		Texture2D texture = www.error == null ? www.texture : null;
+		if (texture != null)
 		{
-			sprite.material.mainTexture = www.texture;
+			sprite.material.mainTexture = texture;
 			// Toggling the widget makes it redraw with the new texture.
 			sprite.enabled = false;
 			sprite.enabled = true;

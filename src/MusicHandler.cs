@@ -18,6 +18,7 @@ public class MusicHandler : MonoBehaviour
 		if(musicSourceIndex == currentIndex)
 			return;
 		
+		StopAllCoroutines();
 		if(instant)
 		{
 			foreach(AudioSource a in musicSources)
@@ -33,6 +34,8 @@ public class MusicHandler : MonoBehaviour
 	
 	IEnumerator CrossFadeRoutine (int targetIndex)
 	{
+		int fromIndex = currentIndex;
+		currentIndex = targetIndex;
 		float lerpValue = 0f;
 		musicSources[targetIndex].volume = 0f;
 		musicSources[targetIndex].Play();
@@ -41,14 +44,13 @@ public class MusicHandler : MonoBehaviour
 		while(lerpValue <= 1f)
 		{			
 			musicSources[targetIndex].volume = Mathf.Lerp(0f, 1f, lerpValue);
-			musicSources[currentIndex].volume = Mathf.Lerp(1f, 0f, lerpValue);
+			musicSources[fromIndex].volume = Mathf.Lerp(1f, 0f, lerpValue);
 			
 			lerpValue = (Time.realtimeSinceStartup - fakeDelta) / crossFadeTime;
 			yield return null;
 		}
 		
-		musicSources[currentIndex].Stop();
+		musicSources[fromIndex].Stop();
 		musicSources[targetIndex].volume = 1f;
-		currentIndex = targetIndex;
 	}
 }

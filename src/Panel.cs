@@ -66,6 +66,8 @@ public class Panel
 						tweener.eventReceiver = eventReceiver;
 						tweener.callWhenFinished = callWhenFinished;
 					}
+					else if(eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+						tweener.eventReceiver = null;
 				}
 				
 				if (!state)

@@ -47,6 +47,7 @@ public class PlayerGameStateHandler : MonoBehaviour
 	
 	private void DoStopGame ()
 	{
+		StopAllCoroutines();
 		DeactivatePlayer();
 	}
 }

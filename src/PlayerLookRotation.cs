@@ -159,7 +159,7 @@ public class PlayerLookRotation : InputReciever {
 		float lerpValue = 0.0f;
 		while(lerpValue < 1.0f) {
 			targetAnimation[targetAnimationClip].weight = Mathf.Lerp(targetAnimation[targetAnimationClip].weight, 1.0f, Time.deltaTime * sharpTurnAnimationLerpWeightSpeed);
-			lerpValue += Time.deltaTime;
+			lerpValue += Time.deltaTime / sharpTurnAnimationIntroTime;
 			yield return null;
 		}
 		

@@ -27,14 +27,15 @@ public class BackendTests
 
     static string Rows(List<BackendHighscoreVO> rows) { return string.Join(" ", rows.Select(r => r.position + ":" + r.email)); }
 
-    // J1: logging in again with the same email finds the same user (its first name) with a new session.
+    // J1: logging in again with the same email finds the same user (its first name and country) with a new session.
     [Fact]
     public void EmailLoginTwiceGivesSameUserNewSession()
     {
-        var first = Login("j1@t", "Ann");
+        var first = World.Ask(new BackendUserCreateOrLogin(Backend.LoginType.Email, "Ann", country: "se", email: "j1@t"));
         var again = Login("j1@t");
         Assert.Equal("j1@t", again.email);
         Assert.Equal("Ann", again.firstname);
+        Assert.Equal("se", again.country);
         Assert.NotEqual("", first.sessionUID);
         Assert.NotEqual(first.sessionUID, again.sessionUID);
     }

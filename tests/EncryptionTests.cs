@@ -12,5 +12,6 @@ public class EncryptionTests
         var encrypted = he.Encrypt("{\"method\":\"HighscoreSave\"}");
         Assert.NotEqual("{\"method\":\"HighscoreSave\"}", encrypted);
         Assert.Equal("{\"method\":\"HighscoreSave\"}", he.Decrypt(encrypted));
+        Assert.Equal("{\"firstname\":\"Åsa\"}", he.Decrypt(he.Encrypt("{\"firstname\":\"Åsa\"}")));
     }
 }

@@ -164,6 +164,14 @@ public class GameFlowTests
         Host.Pause(true);
         Assert.Equal(0, Shown());
         Assert.Equal(1f, Time.timeScale);
+        // Quitting while the player's intro still runs leaves its input off.
+        World.Send("GameManager", "StartGame");
+        Host.Run(0.6f);
+        World.Send("GameManager", "PauseGame");
+        World.Send("GameManager", "StopGameFromPause");
+        Assert.True(World.RunUntil(() => Shown() == 0, 2));
+        Host.Run(2f);
+        Assert.False(World.Get<InputHandler>("Player").enabled);
     }
 
     [Fact] // J26
@@ -183,15 +191,27 @@ public class GameFlowTests
         }
     }
 
+    class FinishedCounter : MonoBehaviour { public int calls; void PanelFinished() { calls++; } }
+
     [Fact] // J27
     public void HowToPlayAndTermsOpenFromTheMenu()
     {
         Menu();
+        // The panel's finished event is set for bringing it in only, so hiding it again does not call it.
+        var howTo = World.Get<PanelManager>("GameManager").panels[5];
+        var counter = F("GameManager").AddComponent<FinishedCounter>();
+        howTo.callEventOnForward = true;
+        howTo.eventReceiver = counter.gameObject;
+        howTo.callWhenFinished = "PanelFinished";
         World.Send("GameManager", "ShowHowToPlay");
         Assert.Equal(5, Shown());
         Assert.Equal(3, Shown(true));
         World.Send("GameManager", "ShowTOC");
         Assert.Equal("Web view: " + World.Get<GameManager>("GameManager").tocURL, Host.log.Last());
+        Assert.True(World.RunUntil(() => counter.calls == 1, 2));
+        World.Get<PanelManager>("GameManager").BringInPanel(0);
+        Host.Run(1f);
+        Assert.Equal(1, counter.calls);
     }
 
     [Fact] // J30
