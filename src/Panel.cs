@@ -61,13 +61,11 @@ public class Panel
 					
 					tweener.onFinished = onFinished;
 					
-					if(callEventOnForward == state && eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+					if(eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 					{
-						tweener.eventReceiver = eventReceiver;
+						tweener.eventReceiver = callEventOnForward == state ? eventReceiver : null;
 						tweener.callWhenFinished = callWhenFinished;
 					}
-					else if(eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-						tweener.eventReceiver = null;
 				}
 				
 				if (!state)
