@@ -100,7 +100,7 @@ public class FacebookLoginManager : MonoBehaviour
 	}
 	
 	void OnAuthentication(string error, object result) {
-		debugLabel.text = ("Authenticated!\n" + error) as string;
+		debugLabel.text = "Authenticated!\n" + error;
 		Debug.Log("Authenticated! " + error);
 		
 		var dict = result as Hashtable;
@@ -166,9 +166,9 @@ public class FacebookLoginManager : MonoBehaviour
 		var res = result as ArrayList;
 		if(res != null) {
 			ArrayList friends = new ArrayList();
-			foreach(Hashtable hashie in res) {
-				debugLabel.text += hashie["uid"] + "\n";
-				friends.Add(hashie["uid"].ToString());
+			foreach(Hashtable friend in res) {
+				debugLabel.text += friend["uid"] + "\n";
+				friends.Add(friend["uid"].ToString());
 			}
 			Backend.Instance.Request<bool>(new BackendUserUpdateFriendList(_user.sessionUID, friends),null, null, false);
 		}

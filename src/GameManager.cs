@@ -191,10 +191,10 @@ public class GameManager : MonoBehaviour
     {
         float lerpValue = 0f;
         float initialVolume = AudioToggle.GetStandardVolume();
-        float fakeDelta = Time.realtimeSinceStartup;
+        float startTime = Time.realtimeSinceStartup;
         while (lerpValue <= 1f)
         {
-            lerpValue = (Time.realtimeSinceStartup - fakeDelta) / 0.2f;
+            lerpValue = (Time.realtimeSinceStartup - startTime) / 0.2f;
             AudioToggle.SetStandardVolume(Mathf.Lerp(initialVolume, targetVolume, lerpValue));
             yield return null;
         }
@@ -216,9 +216,9 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Unity passes true when the app goes to the background. Only a running game is paused.
     /// </summary>
-    void OnApplicationPause(bool focus)
+    void OnApplicationPause(bool paused)
     {
-        if (isPlaying && focus)
+        if (isPlaying && paused)
         {
             PauseGame();
         }

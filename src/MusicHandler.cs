@@ -40,13 +40,13 @@ public class MusicHandler : MonoBehaviour
 		musicSources[targetIndex].volume = 0f;
 		musicSources[targetIndex].Play();
 		
-		float fakeDelta = Time.realtimeSinceStartup;
+		float startTime = Time.realtimeSinceStartup;
 		while(lerpValue <= 1f)
 		{			
 			musicSources[targetIndex].volume = Mathf.Lerp(0f, 1f, lerpValue);
 			musicSources[fromIndex].volume = Mathf.Lerp(1f, 0f, lerpValue);
 			
-			lerpValue = (Time.realtimeSinceStartup - fakeDelta) / crossFadeTime;
+			lerpValue = (Time.realtimeSinceStartup - startTime) / crossFadeTime;
 			yield return null;
 		}
 		
