@@ -17,16 +17,16 @@ public class ScoreServer
     class User
     {
         public int Id;
-        public Dictionary<string, string> F = new Dictionary<string, string>();
+        public Dictionary<string, string> Fields = new Dictionary<string, string>();
         public List<string> Friends = new List<string>();
     }
 
     class Score
     {
-        public User U;
+        public User User;
         public int Value;
         public string Country, Data, Level, Platform;
-        public int[] V = new int[9];
+        public int[] Values = new int[9];
         public DateTime Date;
     }
 
@@ -123,13 +123,13 @@ public class ScoreServer
             var d = req["data"] as JObject ?? new JObject();
             switch ((string)req["method"])
             {
-                case "UserLoginOrCreate": return Reply(0, "", Login(d).F);
+                case "UserLoginOrCreate": return Reply(0, "", Login(d).Fields);
                 case "HighscoreSave": return Reply(0, "", Save(d));
                 case "HighscoreGetToplistNoSession":
                 case "HighscoreGetContestlistNoSession":
-                    return Reply(0, "", Rows(Ranked(d, u => true).Take(I(d, "numOfUsers")), 0));
+                    return Reply(0, "", Rows(Ranked(d, u => true).Take(Number(d, "numOfUsers")), 0));
                 case "HighscoreGetFriendsToplist":
-                    return Reply(0, "", Rows(Ranked(d, Friends(Session(d))).Take(I(d, "numOfUsers")), 0));
+                    return Reply(0, "", Rows(Ranked(d, Friends(Session(d))).Take(Number(d, "numOfUsers")), 0));
                 case "HighscoreGetUserlist": return Reply(0, "", Around(d, u => true));
                 case "HighscoreGetFriendsUserlist": return Reply(0, "", Around(d, Friends(Session(d))));
                 case "UserUpdateFriendList":
@@ -152,57 +152,57 @@ public class ScoreServer
         return JsonConvert.SerializeObject(new { errorType, errorMessage, data });
     }
 
-    static string S(JObject d, string k) { return (string)d[k] ?? ""; }
-    static int I(JObject d, string k) { return S(d, k) == "" ? 0 : (int)d[k]; }
+    static string Text(JObject d, string k) { return (string)d[k] ?? ""; }
+    static int Number(JObject d, string k) { return Text(d, k) == "" ? 0 : (int)d[k]; }
 
     string Key(JObject d)
     {
-        var key = S(d, "key");
+        var key = Text(d, "key");
         if (!_keys.ContainsKey(key)) throw new Exception("Unknown key " + key);
         return key;
     }
 
     User Session(JObject d)
     {
-        var sid = S(d, "sessionId");
+        var sid = Text(d, "sessionId");
         if (!_sessions.ContainsKey(sid)) throw new Exception("Unknown session " + sid);
         return _sessions[sid];
     }
 
     static Func<User, bool> Friends(User me)
     {
-        return u => u == me || me.Friends.Contains(u.F["facebookId"]);
+        return u => u == me || me.Friends.Contains(u.Fields["facebookId"]);
     }
 
     User Login(JObject d)
     {
-        var type = I(d, "type");
+        var type = Number(d, "type");
         if (type < 1 || type > 4) throw new Exception("Unknown login type " + type);
         var idField = LoginIds[type - 1];
-        var id = S(d, idField);
+        var id = Text(d, idField);
         if (id == "") throw new Exception("Missing " + idField);
-        var user = _users.FirstOrDefault(u => u.F[idField] == id);
+        var user = _users.FirstOrDefault(u => u.Fields[idField] == id);
         if (user == null)
         {
             user = new User { Id = _users.Count + 1 };
-            foreach (var f in UserFields) user.F[f] = "";
+            foreach (var f in UserFields) user.Fields[f] = "";
             _users.Add(user);
         }
         foreach (var p in d.Properties())
-            if (user.F.ContainsKey(p.Name) && p.Name != "sessionUID") user.F[p.Name] = (string)p.Value ?? "";
+            if (user.Fields.ContainsKey(p.Name) && p.Name != "sessionUID") user.Fields[p.Name] = (string)p.Value ?? "";
         // Earlier sessions of the user stay valid.
-        user.F["sessionUID"] = Guid.NewGuid().ToString("N");
-        _sessions[user.F["sessionUID"]] = user;
+        user.Fields["sessionUID"] = Guid.NewGuid().ToString("N");
+        _sessions[user.Fields["sessionUID"]] = user;
         return user;
     }
 
     bool Save(JObject d)
     {
-        var s = new Score { U = Session(d), Value = I(d, "score"), Country = S(d, "country"), Data = S(d, "data"),
-            Level = S(d, "level"), Platform = S(d, "platform"), Date = DateTime.Now };
+        var s = new Score { User = Session(d), Value = Number(d, "score"), Country = Text(d, "country"), Data = Text(d, "data"),
+            Level = Text(d, "level"), Platform = Text(d, "platform"), Date = DateTime.Now };
         // Kept to the second, as it is shown in the rows.
         s.Date = s.Date.AddTicks(-(s.Date.Ticks % TimeSpan.TicksPerSecond));
-        for (int i = 0; i < 9; i++) s.V[i] = I(d, "value" + (i + 1));
+        for (int i = 0; i < 9; i++) s.Values[i] = Number(d, "value" + (i + 1));
         _scores.Add(s);
         return true;
     }
@@ -210,14 +210,14 @@ public class ScoreServer
     // Best score per player among the scores that pass the filters, highest first.
     List<Score> Ranked(JObject d, Func<User, bool> who)
     {
-        string country = S(d, "country"), level = S(d, "level"), platform = S(d, "platform"), from = S(d, "dateFrom"), to = S(d, "dateTo");
+        string country = Text(d, "country"), level = Text(d, "level"), platform = Text(d, "platform"), from = Text(d, "dateFrom"), to = Text(d, "dateTo");
         var min = from == "" ? DateTime.MinValue : DateTime.Parse(from, CultureInfo.InvariantCulture);
         var max = to == "" ? DateTime.MaxValue : DateTime.Parse(to, CultureInfo.InvariantCulture);
         // A dateTo without a time includes that whole day.
         if (to != "" && !to.Contains(":")) max = max.AddDays(1).AddTicks(-1);
-        return _scores.Where(s => who(s.U) && (country == "" || s.Country == country) && (level == "" || s.Level == level)
+        return _scores.Where(s => who(s.User) && (country == "" || s.Country == country) && (level == "" || s.Level == level)
                 && (platform == "" || s.Platform == platform) && s.Date >= min && s.Date <= max)
-            .GroupBy(s => s.U).Select(g => g.OrderByDescending(s => s.Value).First())
+            .GroupBy(s => s.User).Select(g => g.OrderByDescending(s => s.Value).First())
             .OrderByDescending(s => s.Value).ThenBy(s => s.Date).ToList();
     }
 
@@ -226,21 +226,21 @@ public class ScoreServer
     {
         var me = Session(d);
         var all = Ranked(d, who);
-        int i = all.FindIndex(s => s.U == me);
+        int i = all.FindIndex(s => s.User == me);
         if (i < 0) return new List<Dictionary<string, object>>();
-        int first = Math.Max(0, i - I(d, "numOfUsersBefore"));
-        return Rows(all.Skip(first).Take(i - first + 1 + I(d, "numOfUsersAfter")), first);
+        int first = Math.Max(0, i - Number(d, "numOfUsersBefore"));
+        return Rows(all.Skip(first).Take(i - first + 1 + Number(d, "numOfUsersAfter")), first);
     }
 
     static List<Dictionary<string, object>> Rows(IEnumerable<Score> scores, int first)
     {
         return scores.Select((s, i) =>
         {
-            var r = new Dictionary<string, object> { { "position", first + i + 1 }, { "uid", s.U.Id.ToString() },
-                { "firstname", s.U.F["firstname"] }, { "lastname", s.U.F["lastname"] }, { "score", s.Value },
-                { "date", s.Date.ToString(DateFormat, CultureInfo.InvariantCulture) }, { "email", s.U.F["email"] } };
-            for (int k = 0; k < 9; k++) r["value" + (k + 1)] = s.V[k];
-            r["facebook_id"] = s.U.F["facebookId"];
+            var r = new Dictionary<string, object> { { "position", first + i + 1 }, { "uid", s.User.Id.ToString() },
+                { "firstname", s.User.Fields["firstname"] }, { "lastname", s.User.Fields["lastname"] }, { "score", s.Value },
+                { "date", s.Date.ToString(DateFormat, CultureInfo.InvariantCulture) }, { "email", s.User.Fields["email"] } };
+            for (int k = 0; k < 9; k++) r["value" + (k + 1)] = s.Values[k];
+            r["facebook_id"] = s.User.Fields["facebookId"];
             return r;
         }).ToList();
     }
