@@ -4,7 +4,7 @@ using Xunit;
 
 public class EncryptionTests
 {
-    // J13: what HelloEncryption encrypts with a 32-character key and iv, it decrypts to the same text.
+    // What HelloEncryption encrypts with a 32-character key and iv, it decrypts to the same text.
     [Fact]
     public void EncryptedTextDecryptsToTheOriginal()
     {

@@ -4,14 +4,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The game's flow (J15-J17, J24-J27, J30-J35) through the example's game scene.
+// The game's flow through the example's game scene.
 public class GameFlowTests
 {
-    static GameObject F(string name) { return World.Find(name); }
-    static bool On(string name) { return F(name).activeInHierarchy; }
+    static GameObject Find(string name) { return World.Find(name); }
+    static bool On(string name) { return Find(name).activeInHierarchy; }
     static List<string> Views { get { return Google.analytics.pageViews; } }
     static bool Near(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < 0.01f; }
-    static Chunk[] Chunks() { return F("Level").GetComponentsInChildren<Chunk>(true).Where(c => c.isActive).ToArray(); }
+    static Chunk[] Chunks() { return Find("Level").GetComponentsInChildren<Chunk>(true).Where(c => c.isActive).ToArray(); }
 
     // The panel (or background) the PanelManager shows: flagged active and its object on.
     static int Shown(bool background = false)
@@ -26,13 +26,13 @@ public class GameFlowTests
         World.RunUntil(() => Shown() == 0);
     }
 
-    [Fact] // J15
+    [Fact]
     public void SplashLoadsTheGameIntoTheSwedishMainMenu()
     {
         Views.Clear();
         World.Load(Scenes.Splash);
         Assert.True(World.RunUntil(() => Application.loadedLevel == Scenes.Game && Shown() == 0, 2));
-        Assert.Null(F("Splash"));
+        Assert.Null(Find("Splash"));
         Assert.Equal(0, Shown(true));
         Assert.True(World.RunUntil(() => World.Get<UILabel>("PlayLabel").text == "SPELA", 1));
         Assert.Equal(new[] { "Android/se/gui/start/" }, Views);
@@ -40,11 +40,11 @@ public class GameFlowTests
         Assert.False(World.Get<AudioSource>("Music1").isPlaying);
     }
 
-    [Fact] // J16, J34 MusicHandler cross-fade and TransformationResetHandler
+    [Fact] // with MusicHandler's cross-fade and TransformationResetHandler
     public void StartGameBuildsTheLevelAndActivatesThePlayerAfterItsIntro()
     {
         Menu();
-        var reference = F("PlayerReference").transform;
+        var reference = Find("PlayerReference").transform;
         reference.position = new Vector3(3, 0, 3);
         World.Send("GameManager", "StartGame");
         Assert.Equal(1, Shown());
@@ -67,12 +67,12 @@ public class GameFlowTests
         Assert.Equal(1f, music1.volume);
     }
 
-    [Fact] // J17
+    [Fact]
     public void LeavingAChunkPlacesTheNextAndEnteringOneRecordsIt()
     {
         Menu();
         World.Send("GameManager", "StartGame");
-        var player = F("Player");
+        var player = Find("Player");
         var builder = World.Get<LevelBuilder>("Level");
         var queue = Chunks().OrderBy(c => c.transform.position.z).ToList();
         Host.TriggerEnter(queue[1].gameObject, player);
@@ -99,15 +99,15 @@ public class GameFlowTests
         Assert.Contains(placed, name => name.StartsWith("Chunk1_"));
     }
 
-    [Fact] // J24, J33, J34 obstacle, GUIBackgroundSwitcher, DisableGameObjectOnLoggedOut logged out and in
+    [Fact] // with the obstacle, GUIBackgroundSwitcher and DisableGameObjectOnLoggedOut, logged out and in
     public void TwoHitsEndTheRunWithTheSummaryAfterTheDelay()
     {
         World.StartRun();
         Views.Clear();
-        var player = F("Player");
+        var player = Find("Player");
         var chunk = Chunks().First(c => Near(c.transform.position, Vector3.zero));
         Host.TriggerEnter(chunk.gameObject, player);
-        var obstacle = F(chunk.name + "Obstacle");
+        var obstacle = Find(chunk.name + "Obstacle");
         Host.TriggerEnter(obstacle, player);
         Assert.True(obstacle.GetComponent<AudioSource>().isPlaying);
         Assert.True(obstacle.animation["ObstacleHit"].enabled);
@@ -130,14 +130,14 @@ public class GameFlowTests
         World.Login("s" + Guid.NewGuid().ToString("N"));
         World.Send("GameManager", "StartGame");
         Assert.True(World.RunUntil(() => World.Get<InputHandler>("Player").enabled, 3));
-        obstacle = F(Chunks().First(c => Near(c.transform.position, Vector3.zero)).name + "Obstacle");
+        obstacle = Find(Chunks().First(c => Near(c.transform.position, Vector3.zero)).name + "Obstacle");
         Host.TriggerEnter(obstacle, player);
         Host.TriggerEnter(obstacle, player);
         Assert.True(World.RunUntil(() => Shown() == 3, 2));
         Assert.True(On("ShareButton") && World.Get<UIButton>("ShareButton").enabled);
     }
 
-    [Fact] // J25
+    [Fact]
     public void PauseResumeAndQuitFromPause()
     {
         World.StartRun();
@@ -174,7 +174,7 @@ public class GameFlowTests
         Assert.False(World.Get<InputHandler>("Player").enabled);
     }
 
-    [Fact] // J26
+    [Fact]
     public void ChoosingACharacterSwapsItsMeshesSoundsAndSprites()
     {
         Menu();
@@ -183,7 +183,7 @@ public class GameFlowTests
             World.Send("GameManager", "Choose" + who);
             Assert.Equal(who, World.Get<SkinnedMeshRenderer>("Model").sharedMesh.name);
             Assert.Equal("Bridge" + who, World.Get<MeshFilter>("PersonOnBridge").mesh.name);
-            Assert.Same(F("DeathEffect" + who), World.Get<PlayerParticleHandler>("Player").deathEffect);
+            Assert.Same(Find("DeathEffect" + who), World.Get<PlayerParticleHandler>("Player").deathEffect);
             Assert.Same(World.Get<AudioSource>(who + "PhoneAudio"), World.Get<LevelBuilder>("Level").ladyFromThreeSound);
             Assert.Equal(who == "Man" ? 1f : 1.3f, World.Get<AudioSource>("SmallJumpAudio").pitch);
             Assert.Equal(who + "Summary", World.Get<UITexture>("SummarySprite").mainTexture.name);
@@ -193,13 +193,13 @@ public class GameFlowTests
 
     class FinishedCounter : MonoBehaviour { public int calls; void PanelFinished() { calls++; } }
 
-    [Fact] // J27
+    [Fact]
     public void HowToPlayAndTermsOpenFromTheMenu()
     {
         Menu();
         // The panel's finished event is set for bringing it in only, so hiding it again does not call it.
         var howTo = World.Get<PanelManager>("GameManager").panels[5];
-        var counter = F("GameManager").AddComponent<FinishedCounter>();
+        var counter = Find("GameManager").AddComponent<FinishedCounter>();
         howTo.callEventOnForward = true;
         howTo.eventReceiver = counter.gameObject;
         howTo.callWhenFinished = "PanelFinished";
@@ -214,7 +214,7 @@ public class GameFlowTests
         Assert.Equal(1, counter.calls);
     }
 
-    [Fact] // J30
+    [Fact]
     public void AudioToggleMutesAndTheStoredStateIsAppliedAtTheNextLoad()
     {
         Action toggle = () => ((AudioToggle)UnityEngine.Object.FindObjectsOfType(typeof(AudioToggle)).Single()).SendMessage("OnToggle");
@@ -240,7 +240,7 @@ public class GameFlowTests
         Assert.True(muteShown);
     }
 
-    [Fact] // J31
+    [Fact]
     public void PhrasesLabelsAndTheLanguagePopup()
     {
         Menu();
@@ -262,7 +262,7 @@ public class GameFlowTests
         Assert.Equal("en", Localization.instance.currentLanguage);
     }
 
-    [Fact] // J32, J33
+    [Fact]
     public void DynamicContentLoadsItsImageAndOpensItsLink()
     {
         Menu();
@@ -276,7 +276,7 @@ public class GameFlowTests
         Assert.Equal("OpenURL: " + content.dynamicContent[0].linkURL, Host.log.Last());
     }
 
-    [Fact] // J34
+    [Fact]
     public void ViewHelpersInTheMenu()
     {
         Menu();
@@ -284,33 +284,33 @@ public class GameFlowTests
         var rect = World.Get<Camera>("ViewportCamera").rect; // anchors at (100,600) and (500,200) on 800x480
         Assert.True(Mathf.Abs(rect.x - 0.125f) + Mathf.Abs(rect.y - 200f / 480) + Mathf.Abs(rect.width - 0.5f) + Mathf.Abs(rect.height - 400f / 480) < 1e-4f);
 
-        var water = F("Water");
+        var water = Find("Water");
         Assert.NotNull(water.GetComponent<Twirly>());
         Assert.True(water.renderer.material.matrices.ContainsKey("_MV") && water.renderer.material.matrices.ContainsKey("_IMV"));
 
-        var player = F("Player").transform;
+        var player = Find("Player").transform;
         var fin = World.Get<Animation>("Fin")["FinSwing"];
         var splash = World.Get<ParticleSystem>("SplashParticles");
         player.position = new Vector3(3, 0.25f, 7);
         Host.Frame();
         Assert.Equal(0.25f, fin.normalizedTime, 4);
         Assert.False(splash.enableEmission);
-        var effect = F("WaterEffect").transform.position;
+        var effect = Find("WaterEffect").transform.position;
         Assert.True(effect.x == 3 && effect.z == 7);
         player.position = new Vector3(0, -1, 0);
         Host.Frame();
         Assert.Equal(0f, fin.normalizedTime);
         Assert.True(splash.enableEmission);
 
-        var chunk = F("Chunk0_0");
-        var silver = F("Chunk0_0Silver").transform;
+        var chunk = Find("Chunk0_0");
+        var silver = Find("Chunk0_0Silver").transform;
         chunk.SetActiveRecursively(true);
         silver.localPosition = Vector3.one;
         chunk.SetActiveRecursively(false);
         chunk.SetActiveRecursively(true);
         Assert.True(Near(new Vector3(0, 0, 10), silver.localPosition));
 
-        var model = F("Model");
+        var model = Find("Model");
         model.SetActiveRecursively(false);
         model.SetActiveRecursively(true);
         Assert.False(model.renderer.enabled);
@@ -335,13 +335,13 @@ public class GameFlowTests
         Assert.Equal(0.25f, animated.targetMaterial.mainTextureOffset.y);
     }
 
-    [Fact] // J34 CameraConstraint
+    [Fact] // CameraConstraint
     public void CameraIntroFollowTurnAndShake()
     {
         Menu();
         World.Send("GameManager", "StartGame");
-        var rig = F("CameraRig").transform;
-        var player = F("Player").transform;
+        var rig = Find("CameraRig").transform;
+        var player = Find("Player").transform;
         Assert.True(rig.GetComponent<Animation>()["CameraIntro"].enabled);
         Func<Vector3> follow = () => { var p = player.position + new Vector3(0, 3, -8); return new Vector3(p.x, 3, p.z); };
         Assert.True(World.RunUntil(() => !rig.GetComponent<Animation>().isPlaying && Near(rig.position, follow()), 4));
@@ -349,7 +349,7 @@ public class GameFlowTests
         Assert.True(Near(rig.position, follow()));
         World.Send("CameraRig", "DoTurn", 90f);
         Assert.True(World.RunUntil(() => Mathf.Abs(rig.eulerAngles.y - 90) < 0.01f, 2));
-        var shake = F("GameCamera").transform;
+        var shake = Find("GameCamera").transform;
         World.Send("CameraRig", "DoCameraShake");
         Host.Frame();
         Assert.NotEqual(Vector3.zero, shake.localPosition);
@@ -362,17 +362,17 @@ public class GameFlowTests
         public override int GetHashCode() { return n; }
     }
 
-    [Fact] // J35
+    [Fact]
     public void BlackBoxReportsAValueChangedBehindItsBack()
     {
         string cheated = null;
         BlackBox.onCheater = key => cheated = key;
         var counter = new Counter { n = 1 };
-        BlackBox.Set("J35", counter);
-        Assert.Same(counter, BlackBox.Get<Counter>("J35"));
+        BlackBox.Set("Counter", counter);
+        Assert.Same(counter, BlackBox.Get<Counter>("Counter"));
         Assert.Null(cheated);
         counter.n = 2;
-        Assert.Same(counter, BlackBox.Get<Counter>("J35"));
-        Assert.Equal("J35", cheated);
+        Assert.Same(counter, BlackBox.Get<Counter>("Counter"));
+        Assert.Equal("Counter", cheated);
     }
 }

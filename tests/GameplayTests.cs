@@ -6,9 +6,9 @@ using Xunit;
 public class GameplayTests
 {
     static void True(bool condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0) { Assert.True(condition, "line " + line); }
-    static GameObject P { get { return World.Find("Player"); } }
-    static Vector3 Pos { get { return P.transform.position; } }
-    static PlayerStateHandler State { get { return P.GetComponent<PlayerStateHandler>(); } }
+    static GameObject Player { get { return World.Find("Player"); } }
+    static Vector3 Pos { get { return Player.transform.position; } }
+    static PlayerStateHandler State { get { return Player.GetComponent<PlayerStateHandler>(); } }
     static bool Active(string name) { return World.Find(name).activeInHierarchy; }
     static string Text(string label) { return World.Get<UILabel>(label).text; }
     static bool UiReady { get { return World.Get<UICamera>("UICamera").enabled; } }
@@ -38,7 +38,7 @@ public class GameplayTests
     {
         var chunk = World.Find(trigger).transform.parent.GetComponent<Chunk>();
         if (chunk != null) Place(chunk.name);
-        Host.TriggerEnter(World.Find(trigger), P);
+        Host.TriggerEnter(World.Find(trigger), Player);
     }
 
     static void Die()
@@ -61,15 +61,15 @@ public class GameplayTests
         return row == null ? (int?)null : row.score;
     }
 
-    // J18: tilt turns the fish and its turn weight and steers it to one side and back; a held touch dives, the release
+    // Tilt turns the fish and its turn weight and steers it to one side and back; a held touch dives, the release
     // jumps, a touch held while falling into the water dives with particles and sound, and the fish floats back.
     [Fact]
     public void TiltTurnsTouchDivesReleaseJumpsAndTheFishFloatsBack()
     {
         Run();
-        var anim = P.GetComponent<Animation>();
+        var anim = Player.GetComponent<Animation>();
         Host.SetAcceleration(new Vector3(0, -0.5f, 0));
-        True(World.RunUntil(() => anim["TurnRight"].weight > 0.5f && P.transform.localEulerAngles.y > 5 && Pos.x > 1, 3));
+        True(World.RunUntil(() => anim["TurnRight"].weight > 0.5f && Player.transform.localEulerAngles.y > 5 && Pos.x > 1, 3));
         Host.SetAcceleration(new Vector3(0, 0.5f, 0));
         True(World.RunUntil(() => Pos.x < 0.5f, 3));
         Host.SetAcceleration(Vector3.zero);
@@ -81,10 +81,10 @@ public class GameplayTests
         True(World.RunUntil(() => World.Get<ParticleSystem>("DiveParticles").particleCount > 0, 3));
         True(World.Get<AudioSource>("DiveAudio").isPlaying);
         Host.SetButton("mouse0", false);
-        True(World.RunUntil(() => Math.Abs(Pos.y + 0.5f) < 0.3f && Math.Abs(P.rigidbody.velocity.y) < 0.3f, 5));
+        True(World.RunUntil(() => Math.Abs(Pos.y + 0.5f) < 0.3f && Math.Abs(Player.rigidbody.velocity.y) < 0.3f, 5));
     }
 
-    // J19: a turn entered in the air waits for the water, then turns reference, velocity and camera rig.
+    // A turn entered in the air waits for the water, then turns reference, velocity and camera rig.
     [Fact]
     public void TurnInTheAirWaitsForTheWaterThenTurnsReferenceVelocityAndCamera()
     {
@@ -100,17 +100,17 @@ public class GameplayTests
         True(Pos.y <= 0.2f);
         Func<Transform, bool> turned = t => Math.Abs(Mathf.DeltaAngle(t.eulerAngles.y, 90)) < 0.1f;
         True(World.RunUntil(() => turned(reference) && turned(World.Find("CameraRig").transform), 2));
-        var v = P.rigidbody.velocity;
+        var v = Player.rigidbody.velocity;
         True(v.x > 5 && Math.Abs(v.z) < 0.1f);
     }
 
-    // J20: score pickups count and add; a stop sign heals; the magnet draws a near pickup, then ends; the air tank dives,
+    // Score pickups count and add; a stop sign heals; the magnet draws a near pickup, then ends; the air tank dives,
     // blocks other power-ups, then makes a hit harmless; a spawn pickup places the pickup chunk with the lady and her sound.
     [Fact]
     public void PickupsScoreHealAttractDiveProtectAndSpawn()
     {
         Run();
-        var pickups = P.GetComponent<PlayerPickupHandler>();
+        var pickups = Player.GetComponent<PlayerPickupHandler>();
         Enter("Chunk0_0Silver");
         Enter("Chunk0_0Gold");
         Assert.Equal(new[] { 1, 1 }, new[] { BlackBox.Get<int>("SILVER"), BlackBox.Get<int>("GOLD") });
@@ -144,7 +144,7 @@ public class GameplayTests
         Assert.Equal(new[] { 1, 1, 1 }, new[] { BlackBox.Get<int>("MAGNET"), BlackBox.Get<int>("SCUBA"), BlackBox.Get<int>("HEALTH") });
     }
 
-    // J21: targetting shows the crosshair; end and fire launch the torpedo forward; reset hides it.
+    // Targetting shows the crosshair; end and fire launch the torpedo forward; reset hides it.
     [Fact]
     public void TorpedoTargetsFiresAndResets()
     {
@@ -164,7 +164,7 @@ public class GameplayTests
         Assert.False(torpedo.activeInHierarchy);
     }
 
-    // J22: the rope extends to its target, holds through the turn and retracts when the turn ends; the trigger that sends
+    // The rope extends to its target, holds through the turn and retracts when the turn ends; the trigger that sends
     // DoShootRope with its own target shoots it too.
     [Fact]
     public void RopeExtendsHoldsAndRetractsAfterTheTurn()
@@ -186,7 +186,7 @@ public class GameplayTests
         True(World.RunUntil(() => Math.Abs(rope.localScale.z - Vector3.Distance(target.position, Pos)) < 0.01f, 2));
     }
 
-    // J23: hits in the intro are ignored; a hit hurts with effect and shake; a second one kills player, input and camera and
+    // Hits in the intro are ignored; a hit hurts with effect and shake; a second one kills player, input and camera and
     // stops the game through panel 5 to the summary.
     [Fact]
     public void HitHurtsSecondHitKillsAndStopsTheGame()
@@ -211,7 +211,7 @@ public class GameplayTests
         Assert.NotEqual(Vector3.zero, World.Find("GameCamera").transform.localPosition);
 
         Enter("Chunk0_0Obstacle");
-        True(P.GetComponent<Animation>()["Death"].enabled);
+        True(Player.GetComponent<Animation>()["Death"].enabled);
         True(World.Get<AudioSource>("DeathAudio").isPlaying);
         True(Active("HowToPlayPanel"));
         float y = Pos.y;
@@ -226,7 +226,7 @@ public class GameplayTests
         True(World.RunUntil(() => Active("SummaryPanel"), 2));
     }
 
-    // J24: a death while logged out keeps the run for the next login, which submits it once; logged in, death submits it.
+    // A death while logged out keeps the run for the next login, which submits it once; logged in, death submits it.
     [Fact]
     public void DeathSubmitsTheRunLoggedInOrOnTheNextLogin()
     {
@@ -248,7 +248,7 @@ public class GameplayTests
         Assert.False(BlackBox.Get<bool>("SubmitOnLogin"));
     }
 
-    // J28: the leaderboard fills its rows from the server's top list, clears the spare ones, shows the logged-out phrase
+    // The leaderboard fills its rows from the server's top list, clears the spare ones, shows the logged-out phrase
     // or the player's own position, and returns to the last panel.
     [Fact]
     public void LeaderboardShowsTopRowsAndOwnPosition()
@@ -281,7 +281,7 @@ public class GameplayTests
         True(World.RunUntil(() => Text("MeLabel") == mine.position + ". " + mine.score));
     }
 
-    // J29: login sets labels, share buttons and the backend user and sends the friends; logout undoes it; without an
+    // Login sets labels, share buttons and the backend user and sends the friends; logout undoes it; without an
     // account the login fails and stays logged out.
     [Fact]
     public void FacebookLoginAndLogout()
