@@ -41,7 +41,7 @@ public static partial class Scenes
         panels.panels = new Panel[panelNames.Length];
         for (int i = 0; i < panelNames.Length; i++) panels.panels[i] = TweenedPanel(panelNames[i], ui, panelObjects);
         panels.backgroundPanels = new Panel[5];
-        for (int i = 0; i < 5; i++) panels.backgroundPanels[i] = TweenedPanel("Background" + i, ui, panelObjects);
+        for (int i = 0; i < panels.backgroundPanels.Length; i++) panels.backgroundPanels[i] = TweenedPanel("Background" + i, ui, panelObjects);
 
         // 0 main menu
         var menu = panelObjects[0];
