@@ -58,7 +58,7 @@ public static class World
     /// <summary>Logs in through the Facebook stand-in with the given account and waits for the backend user.</summary>
     public static void Login(string fb, params string[] friends)
     {
-        GC.KeepAlive(Server);
+        Assert.NotNull(Server); // started before the login's backend request
         Prime31.FacebookAndroid.account = new Hashtable { { "id", fb }, { "first_name", "F" + fb }, { "last_name", "L" }, { "email", fb + "@t" },
             { "friends", new ArrayList(friends.Select(f => new Hashtable { { "uid", f }, { "name", "N" + f } }).ToArray()) } };
         Send("GameManager", "LoginLogoutFacebook");
